@@ -76,13 +76,13 @@ namespace AlraRia
 
                 setMandatoryFileds();
               
-                // If the host did not provide the list in OnCreate, this asks the Sampletab host
+                // If the host did not provide the list in OnCreate, this asks the ClientProfileFragmentTab host
                 // to load it and then reads it again. Both casts assume a specific host type, and
                 // a mismatch is caught below, which leaves the fields empty.
                 if (myList == null)
                 {
-                    ((Sampletab)Activity).getLoadListdata();
-                    myList = ((Sampletab)Activity).getClientDetailList();
+                    ((ClientProfileFragmentTab)Activity).getLoadListdata();
+                    myList = ((ClientProfileFragmentTab)Activity).getClientDetailList();
                 }
 
               

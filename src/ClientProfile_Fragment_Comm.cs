@@ -6,7 +6,6 @@ using Android.Text;
 using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
-using Android.Webkit;
 using Android.Widget;
 using Java.Util;
 using Newtonsoft.Json;
@@ -24,8 +23,6 @@ using SAppCompatV7 = Android.Support.V7;
 using SAppfglytLG = Android.Support.V4 ;
 using NorveTec.BusinessLayer;
 using NorveTec;
-using static Android.Provider.UserDictionary;
-using static Android.Support.V7.Widget.RecyclerView;
 
 
 namespace AlraRia

@@ -8,15 +8,12 @@ using System;
 using AlraRia.Screens.WebService;
 using System.IO;
 using System.Globalization;
-using AlraRia.BusinessLayer;
 using NorveTec.BusinessLayer;
-using AlraRia.Business_Layer;
 using System.Runtime.Serialization.Json;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Text.RegularExpressions;
 using Android.Views.InputMethods;
-using AlraRia.API_Service;
 using System.Net.NetworkInformation;
 using Android.Net;
 using System.Collections.Generic;
@@ -86,8 +83,8 @@ namespace AlraRia
                 // at index 0 and the catch leaves the fields blank.
                 if (myList == null)
                 {
-                    ((Sampletab)Activity).getLoadListdata();
-                    myList = ((Sampletab)Activity).getClientDetailList();
+                    ((ClientProfileFragmentTab)Activity).getLoadListdata();
+                    myList = ((ClientProfileFragmentTab)Activity).getClientDetailList();
                 }
                 editTxt_cp_GPS_Latitude.Text = myList[0].CP_Latitude;
                 editTxt_cp_GPS_Longitude.Text = myList[0].CP_Longitude;

@@ -84,13 +84,13 @@ namespace AlraRia
                 editTxt_cp_IAD_namAcctInchrgeContNo.Enabled = true;
 
 
-                // When the host tab has no list yet, the data is loaded through the Sampletab host
+                // When the host tab has no list yet, the data is loaded through the ClientProfileFragmentTab host
                 // and then fetched again from it.
                 if (myList == null)
                 {
 
-                    ((Sampletab)Activity).getLoadListdata();
-                    myList = ((Sampletab)Activity).getClientDetailList();
+                    ((ClientProfileFragmentTab)Activity).getLoadListdata();
+                    myList = ((ClientProfileFragmentTab)Activity).getClientDetailList();
                 }
 
                 // This assumes the list holds at least one client. An empty list throws here, and

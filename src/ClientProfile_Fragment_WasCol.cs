@@ -138,15 +138,15 @@ namespace AlraRia
 
                 setMandatoryFileds();
 
-                // If the host did not supply data in OnCreate, the host is cast to Sampletab,
+                // If the host did not supply data in OnCreate, the host is cast to ClientProfileFragmentTab,
                 // asked to load, and both lists are read again.
                 if (myList == null)
                 {
-                    ((Sampletab)this.Activity).getLoadListdata();
+                    ((ClientProfileFragmentTab)this.Activity).getLoadListdata();
 
-                    myList = ((Sampletab)this.Activity).getClientDetailList();
+                    myList = ((ClientProfileFragmentTab)this.Activity).getClientDetailList();
 
-                    wcCity_List = ((Sampletab)this.Activity).getCityDetail();
+                    wcCity_List = ((ClientProfileFragmentTab)this.Activity).getCityDetail();
 
                 }
 
@@ -311,7 +311,7 @@ namespace AlraRia
                 model.CP_WCState = editTxt_cp_WC_addressState.Text ?? "";
                 // This reads the city ID from the spinner position, so it needs a non-empty city
                 // list.
-                model.CP_CTY_City = wcCity_List[spnr_WC_city.SelectedItemPosition].CTY_ID;
+                model.CP_CTY_WCCity = wcCity_List[spnr_WC_city.SelectedItemPosition].CTY_ID;
                 model.CP_WCCountry = editTxt_cp_WC_addressCountry.Text ?? "";
                 model.CP_WCPhone1 = editTxt_cp_WC_Phone1.Text ?? "";
                 model.CP_WCPhone2 = editTxt_cp_WC_Phone2.Text ?? "";

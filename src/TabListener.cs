@@ -4,10 +4,8 @@ using Android.Content;
 using Android.Widget;
 using Android.OS;
 using Android.Views;
-using Android.Webkit;
 
 using Newtonsoft.Json;
-using ZXing.Mobile;
 
 using Android.Support.V7.App;
 using Android.Support.V4.App;

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using AlraRia.Common;
 using NorveTec.BusinessLayer;
 using System;
 using System.Collections.Generic;

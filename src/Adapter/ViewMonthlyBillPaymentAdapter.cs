@@ -6,12 +6,8 @@ using Android.Graphics;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Floating_Action_Button1;
 using Java.Lang;
-using AlraRia.Activity;
 using NorveTec.BusinessLayer;
-using NorveTec.BusinessLayer.Database_Layer.Database_Tables;
-using NorveTec.BusinessLayer.Service_Layer.Report;
 
 namespace AlraRia.Adapter
 {

@@ -147,6 +147,7 @@ namespace AlraRia.Screens.SQLite
 						loginModel.CP_ClientID = c.GetString(c.GetColumnIndex("CP_ClientID"));
 						loginModel.CP_Designation = c.GetString(c.GetColumnIndex("CP_Designation"));
 						loginModel.CP_OrganisationName = c.GetString(c.GetColumnIndex("CP_OrganisationName")); 
+						loginModel.CP_EntrollmentNo = c.GetString(c.GetColumnIndex("CP_EntrollmentNo"));
 						byte[] photo = c.GetBlob(c.GetColumnIndex("US_Photo"));
 						// Turns the blob back into base64 so it matches the string form the
 						// service sends.

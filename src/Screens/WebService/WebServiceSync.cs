@@ -126,10 +126,6 @@ namespace AlraRia.Screens.WebService
 
 				}
 			}
-			catch (WebException)
-			{
-
-			}
 			catch (System.Exception ex)
 			{
 				 
