@@ -14,6 +14,7 @@ using Android.App;
 using Android.Content;
 
 [assembly: InternalsVisibleTo("Device")]
+[assembly: InternalsVisibleTo("AlraRia.Tests")]
 
 namespace AndroidStandIn
 {
