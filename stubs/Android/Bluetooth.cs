@@ -252,14 +252,6 @@ namespace Android.Bluetooth
         {
             lock (buffer)
             {
-                if (closed && buffer.Count == 0)
-                {
-                    // A read on a closed socket fails after a short wait, as the radio's timeout does.
-                    phone.EndWork();
-                    Monitor.Wait(buffer, 50);
-                    phone.BeginWork();
-                    throw new Java.IO.IOException("bt socket closed, read return: -1");
-                }
                 while (buffer.Count == 0 && !closed)
                 {
                     if (!waiting) { waiting = true; handedBack = false; phone.EndWork(); }

@@ -144,7 +144,17 @@ namespace AndroidStandIn
 
         public Activity Top { get { lock (Activities) return Activities.LastOrDefault(); } }
 
-        internal Dialog TopDialog { get { lock (Dialogs) return Dialogs.LastOrDefault(); } }
+        internal Dialog TopDialog => VisibleDialogs.LastOrDefault();
+
+        /// <summary>The dialogs in the top activity's window: those of activities below it are hidden.</summary>
+        internal List<Dialog> VisibleDialogs
+        {
+            get
+            {
+                var top = Top;
+                lock (Dialogs) return Dialogs.Where(d => d.OwnerActivity == null || d.OwnerActivity == top).ToList();
+            }
+        }
 
         internal void StartActivity(Intent intent, Activity caller, int requestCode)
         {

@@ -132,7 +132,7 @@ namespace AndroidStandIn
 
         private IEnumerable<View> Roots()
         {
-            var dialogs = Phone.Dialogs.ToList();
+            var dialogs = Phone.VisibleDialogs;
             dialogs.Reverse();
             foreach (var dialog in dialogs) if (dialog.ContentView != null) yield return dialog.ContentView;
             if (Phone.Top != null) yield return Phone.Top.Decor;
@@ -181,7 +181,7 @@ namespace AndroidStandIn
                         sb.AppendLine("menu: " + string.Join(", ", menu.Items.Select(i => Phone.Res.Name(i.ItemId) + " \"" + i.TitleFormatted + "\"")));
                     foreach (var child in top.Decor.Children) Render(child, sb, "");
                 }
-                foreach (var dialog in Phone.Dialogs)
+                foreach (var dialog in Phone.VisibleDialogs)
                 {
                     sb.AppendLine("-- dialog" + (dialog.TitleText != null ? ": " + dialog.TitleText : "") + " --");
                     if (dialog.MessageText != null) sb.AppendLine("   " + dialog.MessageText.Replace("\n", "\n   "));
@@ -216,6 +216,7 @@ namespace AndroidStandIn
                 sb.AppendLine(line.ToString());
                 indent += "  ";
             }
+            if (view is Spinner) return;
             if (view is AdapterView rows)
             {
                 for (int i = 0; i < rows.ChildCount; i++)

@@ -9,6 +9,6 @@ for (int i = 0; i + 1 < args.Length; i += 2)
     if (args[i] == "--urls") urls = args[i + 1];
     else if (args[i] == "--data") dataPath = args[i + 1];
 }
-var (app, address) = await ServiceHost.StartAsync(dataPath, urls);
+var (app, address, _) = await ServiceHost.StartAsync(dataPath, urls);
 Console.WriteLine("Service stand-in listening on " + address);
 await app.WaitForShutdownAsync();

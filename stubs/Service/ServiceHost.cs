@@ -21,13 +21,16 @@ namespace AlraRia.Service
     {
         private readonly JsonObject data;
 
+        /// <summary>The functions called so far, in order.</summary>
+        public readonly List<string> Calls = new List<string>();
+
         public ServiceHost(string dataPath)
         {
             data = JsonNode.Parse(File.ReadAllText(dataPath)).AsObject();
         }
 
         /// <summary>Starts the service on the given URL (port 0 takes a free one) and returns it with its address.</summary>
-        public static async Task<(WebApplication app, string address)> StartAsync(string dataPath, string url)
+        public static async Task<(WebApplication app, string address, ServiceHost host)> StartAsync(string dataPath, string url)
         {
             var builder = WebApplication.CreateBuilder();
             builder.Logging.ClearProviders();
@@ -44,7 +47,7 @@ namespace AlraRia.Service
             });
             await app.StartAsync();
             var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
-            return (app, address);
+            return (app, address, host);
         }
 
         /// <summary>Answers one function: rows for the list calls, "" for a save that succeeded.</summary>
@@ -52,6 +55,7 @@ namespace AlraRia.Service
         {
             lock (data)
             {
+                Calls.Add(function);
                 switch (function)
                 {
                     case "Login": return Login(p["US_Name"], p["US_Password"]);
