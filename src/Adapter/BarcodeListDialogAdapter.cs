@@ -99,9 +99,7 @@ namespace AlraRia.Adapter
                     // a bill dated in March 2023 passes "2023" and "March".
                     DateTime date = baseActivity.ParseDate(_items[position].CB_BILLDATE);
                     view.txtViewYear.Text = date.ToString("yyyy");
-                    // The month name follows the device culture; the en-US format info built above
-                    // is not used.
-                    view.txtViewMonth.Text = date.ToString("MMMM");
+                    view.txtViewMonth.Text = date.ToString("MMMM", dtFormat);
                 }
                 // Only the exact string "True" enables download; null, "true" or "False" leave it
                 // disabled.

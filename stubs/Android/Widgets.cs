@@ -96,9 +96,10 @@ namespace Android.Widget
         internal int ImageResource;
         internal Color? ColorFilter;
 
+        /// <summary>0 clears the image, as on Android.</summary>
         public void SetImageResource(int resId)
         {
-            Phone.Current.Res.File("Drawable", resId);
+            if (resId != 0) Phone.Current.Res.File("Drawable", resId);
             ImageResource = resId;
         }
 
