@@ -14,7 +14,6 @@ using Android.App;
 using Android.Content;
 
 [assembly: InternalsVisibleTo("Device")]
-[assembly: InternalsVisibleTo("AlraRia.Tests")]
 
 namespace AndroidStandIn
 {
