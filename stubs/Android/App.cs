@@ -287,14 +287,13 @@ namespace Android.Support.V4.App
     public class Fragment : Java.Lang.Object
     {
         internal ViewGroup Container;
-        internal bool Created, Detached;
+        internal bool Detached;
 
         public FragmentActivity Activity { get; internal set; }
         public string Tag { get; internal set; }
         public View View { get; internal set; }
         public bool HasOptionsMenu { get; set; }
         public bool RetainInstance { get; set; }
-        public bool IsAdded => Activity != null;
         public FragmentManager ChildFragmentManager => childManager ??= new FragmentManager(Activity);
         private FragmentManager childManager;
 
@@ -343,7 +342,6 @@ namespace Android.Support.V4.App
             fragment.Container = host.FindViewById<ViewGroup>(containerViewId);
             Fragments.Add(fragment);
             fragment.OnCreate(null);
-            fragment.Created = true;
             ShowView(fragment);
         }
 
@@ -468,8 +466,6 @@ namespace Android.Support.V7.App
             internal Tab(ActionBar bar) { this.bar = bar; }
 
             public string Text { get; private set; }
-
-            public int Position => bar.Tabs.IndexOf(this);
 
             public Tab SetText(string text) { Text = text; return this; }
 

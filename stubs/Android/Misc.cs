@@ -80,8 +80,6 @@ namespace Android.OS
     {
         private volatile bool cancelled;
 
-        public bool IsCancelled => cancelled;
-
         protected virtual void OnPreExecute() { }
 
         protected abstract Java.Lang.Object DoInBackground(params Java.Lang.Object[] @params);
@@ -106,8 +104,6 @@ namespace Android.OS
     public abstract class AsyncTask<TParams, TProgress, TResult> : Java.Lang.Object
     {
         private volatile bool cancelled;
-
-        public bool IsCancelled => cancelled;
 
         protected virtual void OnPreExecute() { }
 

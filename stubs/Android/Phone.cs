@@ -181,7 +181,6 @@ namespace AndroidStandIn
             activity.requestCode = requestCode;
             lock (Activities) Activities.Add(activity);
             activity.PerformCreate();
-            if (activity.finished) return;
             activity.PerformStart();
             activity.started = true;
             if (previous != null && !previous.finished && previous.started)
@@ -284,7 +283,7 @@ namespace AndroidStandIn
         public string Value(string valueKind, int id)
         {
             var name = Name(id) ?? throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + id.ToString("x"));
-            return values.TryGetValue(valueKind + "/" + name, out var value) ? Resolve(value)
+            return values.TryGetValue(valueKind + "/" + name, out var value) ? Text(value)
                 : throw new Android.Content.Res.Resources.NotFoundException(valueKind + " resource " + name);
         }
 
@@ -298,8 +297,6 @@ namespace AndroidStandIn
             }
             return text;
         }
-
-        private string Resolve(string value) => Text(value);
 
         public string File(string kind, int id)
         {
