@@ -587,9 +587,8 @@ namespace AlraRia
                     // helper returns null and the Format call below throws, which ends up in
                     // commonError.
                     Java.Util.Date callLogDateTe = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, laddateString);
-                    // Re-formats to "yyyy-MM-dd hh:mm" using a 12-hour field with no AM/PM marker,
-                    // so 2:05 PM and 2:05 AM produce the same text, e.g. "2024-03-07 02:05".
-                    string conVcalllogdatestr = new SimpleDateFormat("yyyy-MM-dd hh:mm", Java.Util.Locale.English).Format(callLogDateTe).ToString();
+                    // Re-formats to "yyyy-MM-dd HH:mm" with the 24-hour field, e.g. "2024-03-07 14:05".
+                    string conVcalllogdatestr = new SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(callLogDateTe).ToString();
 
 // Values are matched to paramName purely by position, so this array and paramName must keep the
 // same order and length; inserting a field in one list only shifts every later value onto the

@@ -680,7 +680,7 @@ namespace AlraRia
                     Java.Util.Date ttodaydate = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, dateTime);
 
                     //this is stored to datetime table column on proc.
-                    string sdatetimeformatted = new Java.Text.SimpleDateFormat("yyyy-MM-dd hh:mm", Java.Util.Locale.English).Format(ttodaydate).ToString();
+                    string sdatetimeformatted = new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(ttodaydate).ToString();
 
                     objval = new object[] {((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_ID
               ,((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_ClientID

@@ -562,10 +562,8 @@ namespace AlraRia
                     // commonError path.
                     Java.Util.Date dDate = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, DateAndTime);
 
-                    // Reformatted with hh, which is 12-hour with no AM or PM marker. So the
-                    // example above becomes "<year>-07-03 02:05", and a morning and an afternoon
-                    // save at the same clock time look alike.
-                    string LastModifiedDate = new Java.Text.SimpleDateFormat("yyyy-MM-dd hh:mm", Java.Util.Locale.English).Format(dDate).ToString();
+                    // Reformatted with HH, the 24-hour field, e.g. "<year>-07-03 14:05".
+                    string LastModifiedDate = new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(dDate).ToString();
 
 
 

@@ -544,9 +544,9 @@ namespace AlraRia
                     // The Format call then throws, and the catch reports the failure through
                     // commonError.
                     var OutputFormat = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, getDatatime);
-                    // This reformats the parsed moment as "yyyy-MM-dd hh:mm". The hours use the
-                    // 12-hour field with no AM/PM marker, so 14:05 is written as 02:05.
-                    var kk = ((Java.Text.DateFormat)new Java.Text.SimpleDateFormat("yyyy-MM-dd hh:mm", Java.Util.Locale.English)).Format(OutputFormat);
+                    // This reformats the parsed moment as "yyyy-MM-dd HH:mm". The hours use the
+                    // 24-hour field, so 14:05 is written as 14:05.
+                    var kk = ((Java.Text.DateFormat)new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English)).Format(OutputFormat);
 
                     // CP_ModifiedOn receives the formatted timestamp kk, and CP_ModifiedBy
                     // receives the stored "US_Name" preference. Every other entry is read from the

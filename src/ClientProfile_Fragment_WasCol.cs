@@ -735,9 +735,9 @@ namespace AlraRia
                     // pattern's MM/dd/yyyy.
                     string tstr = _Activity.UpdateDisplay_Date("Param") + " " + _Activity.UpdateDisplay_Time("");
                     Java.Util.Date tdate = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, tstr);
-                    // The output uses hh, a 12-hour hour with no AM/PM marker, so 2:05 PM is sent
-                    // as 02:05 after the date.
-                    string GetSDateformat = new SimpleDateFormat("yyyy-MM-dd hh:mm", Locale.English).Format(tdate).ToString();
+                    // The output uses HH, the 24-hour field, so 2:05 PM is sent as 14:05 after
+                    // the date.
+                    string GetSDateformat = new SimpleDateFormat("yyyy-MM-dd HH:mm", Locale.English).Format(tdate).ToString();
 
                     // All values come from element 0 of the host's saved list, which saveListData
                     // has just updated. The last four entries are the timestamp, the US_Name

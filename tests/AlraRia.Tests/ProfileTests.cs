@@ -23,8 +23,11 @@ namespace AlraRia.Tests
             using var s = OpenProfile();
             Assert.Contains(field + " \"" + stored + "\"", s.Run("tab " + tab));
             s.Run("type " + field + " 14.25");
+            var before = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm");
             Assert.Contains("Records are saved successfully", s.Run("menu " + save));
+            var after = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm");
             Assert.Equal("14.25", s.Field("GetClientProfile", "CL0001", column));
+            Assert.Contains(s.Field("GetClientProfile", "CL0001", "CP_ModifiedOn"), new[] { before, after });
             Assert.Equal("greenvalley", s.Field("GetClientProfile", "CL0001", "CP_ModifiedBy"));
             Assert.Contains("== Green Valley Hospital ==", s.Run("dialog positive"));
         }
