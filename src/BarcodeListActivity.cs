@@ -43,7 +43,8 @@ namespace AlraRia
         protected string BarcodeDetails(BarCodeInformationModel model)
         {
             return "Barcode: " + model.BCDI_BarcodeText + "\nStatus: " + model.BCDI_Status + "\nWeight: " + model.BCDI_Weight
-                + "\nDate: " + (model.BCDI_Status == "R" ? model.BCDI_CollectionDateTime : model.BCDI_GenerationDateTime);
+                + "\nDate: " + ParseDate(model.BCDI_Status == "R" ? model.BCDI_CollectionDateTime
+                    : model.BCDI_Status == "G" && model.BCDI_GenerationDateTime != "" ? model.BCDI_GenerationDateTime : model.BCD_Date).ToString("dd-MM-yyyy");
         }
 
         /// <summary>

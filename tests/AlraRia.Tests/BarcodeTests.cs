@@ -13,7 +13,7 @@ namespace AlraRia.Tests
             Assert.Contains("list_row_txt_description \"GV-R-0002\"\n    EditText txtview_quantity \"3.25\"\n    TextView list_row_txt_Date \"05-12-2026\"", screen);
             Assert.Contains("list_row_txt_description \"GV-Y-0001\"\n    EditText txtview_quantity \"\"\n    TextView list_row_txt_Date \"02-12-2026\"", screen);
             Assert.Contains("list_row_txt_Date \"08-12-2026\"", screen);
-            Assert.Contains("Status: R", s.Run("row listView_visitBarcodes 1 Scanbtn"));
+            Assert.Contains("GV-Y-0003\n   Status: G\n   Weight: \n   Date: 08-12-2026", s.Run("row listView_visitBarcodes 2 Scanbtn"));
         }
 
         [Fact]
