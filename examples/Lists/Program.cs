@@ -51,8 +51,11 @@ void Click(string list, int row, int viewId)
 
 Console.WriteLine("== download the first call log's attachment ==");
 Click("CallLogDownloadAdapter", 0, Resource.Id.list_row_img1);
-Console.WriteLine("== download the first bill ==");
-Click("DownloadListAdapter", 0, Resource.Id.list_row_img1);
+Console.WriteLine("== download the first bill whose icon is enabled ==");
+var bills = lists.Lists["DownloadListAdapter"];
+int bill = Enumerable.Range(0, bills.ChildCount).FirstOrDefault(row => bills.GetChildAt(row).FindViewById(Resource.Id.list_row_img1).Enabled, -1);
+if (bill < 0) Console.WriteLine("> no bill is confirmed for download");
+else Click("DownloadListAdapter", bill, Resource.Id.list_row_img1);
 Console.WriteLine("== remove the first purchase item ==");
 Click("PurchaseReqDetailAdapter", 0, Resource.Id.removeImg);
 Console.Write(Section("PurchaseReqDetailAdapter"));

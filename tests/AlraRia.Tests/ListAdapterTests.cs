@@ -45,6 +45,9 @@ namespace AlraRia.Tests
                 Assert.Contains("ImageView list_row_img1 image=download\n", attachments);
                 Assert.Contains("ImageView list_row_img1 image=download_unable disabled", attachments);
                 Assert.Contains("LinearLayout bg=#1A848484", attachments);
+                var bills = Section(screen, "DownloadListAdapter");
+                Assert.Contains("\"November\"\n    ImageView list_row_img1 image=download_unable disabled", bills);
+                Assert.Contains("\"October\"\n      ImageView list_row_img1 image=download\n", bills);
                 var payments = Section(screen, "ViewMonthlyBillPaymentAdapter");
                 Assert.Contains("CheckBox chKCB_cheque \"Cheque\" checked", payments);
                 Assert.Contains("TextView txt_CB_paymentCheqDate \"Cheque date\"", payments);
