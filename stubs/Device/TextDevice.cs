@@ -46,12 +46,18 @@ namespace AndroidStandIn
                     Phone.Invoke(() => list.PerformItemClick(int.Parse(Arg(2))));
                     break;
                 case "row":
-                    var rowArgs = Arg(2).Split(' ');
+                    var rowArgs = Arg(2).Split(' ', 3);
                     var rows = Find<AdapterView>(Arg(1));
                     Phone.Invoke(() =>
                     {
                         var child = rows.GetChildAt(int.Parse(rowArgs[0]))?.FindViewById(Id(rowArgs[1])) ?? throw new ArgumentException("no such row or view");
-                        child.PerformClick();
+                        if (!child.Enabled) throw new InvalidOperationException(rowArgs[1] + " is disabled");
+                        if (rowArgs.Length > 2 && child is EditText rowEdit)
+                        {
+                            if (rowEdit.Owner != null) rowEdit.Owner.CurrentFocus = rowEdit;
+                            rowEdit.Text = rowArgs[2];
+                        }
+                        else child.PerformClick();
                     });
                     break;
                 case "select":

@@ -59,9 +59,10 @@ namespace AlraRia.Tests
             using var s = new Session();
             var screen = s.Run("item gridView_menu 3");
             Assert.Contains("LinearLayout count\n      EditText etCount \"3.25\"", screen);
-            s.Run("type etCount 2.5");
-            s.Run("row listView_barcodeWeightList 0 save");
-            Assert.Equal("2.5", s.Field("GetBarcodeList", "CL0001", "BCDI_Weight"));
+            s.Run("row listView_barcodeWeightList 2 etCount 2.5");
+            s.Run("row listView_barcodeWeightList 2 save");
+            Assert.Equal("2.5", s.Field("GetBarcodeList", "CL0001", "BCDI_Weight", 2));
+            Assert.Equal("", s.Field("GetBarcodeList", "CL0001", "BCDI_Weight"));
         }
 
         [Fact]
