@@ -31,15 +31,17 @@ namespace AndroidStandIn
             var parts = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return Screen();
             string Arg(int i) => i < parts.Length ? parts[i] : throw new ArgumentException("usage: see README");
+            void TypeInto(EditText edit, string text) { if (edit.Owner != null) edit.Owner.CurrentFocus = edit; edit.Text = text; }
+            void Tap(View view, string name) { if (!view.Enabled) throw new InvalidOperationException(name + " is disabled"); view.PerformClick(); }
             switch (parts[0])
             {
                 case "type":
                     var edit = Find<EditText>(Arg(1));
-                    Phone.Invoke(() => { if (edit.Owner != null) edit.Owner.CurrentFocus = edit; edit.Text = parts.Length > 2 ? parts[2] : ""; });
+                    Phone.Invoke(() => TypeInto(edit, parts.Length > 2 ? parts[2] : ""));
                     break;
                 case "click":
                     var view = Find<View>(Arg(1));
-                    Phone.Invoke(() => { if (!view.Enabled) throw new InvalidOperationException(Arg(1) + " is disabled"); view.PerformClick(); });
+                    Phone.Invoke(() => Tap(view, Arg(1)));
                     break;
                 case "item":
                     var list = Find<AdapterView>(Arg(1));
@@ -51,13 +53,8 @@ namespace AndroidStandIn
                     Phone.Invoke(() =>
                     {
                         var child = rows.GetChildAt(int.Parse(rowArgs[0]))?.FindViewById(Id(rowArgs[1])) ?? throw new ArgumentException("no such row or view");
-                        if (!child.Enabled) throw new InvalidOperationException(rowArgs[1] + " is disabled");
-                        if (rowArgs.Length > 2 && child is EditText rowEdit)
-                        {
-                            if (rowEdit.Owner != null) rowEdit.Owner.CurrentFocus = rowEdit;
-                            rowEdit.Text = rowArgs[2];
-                        }
-                        else child.PerformClick();
+                        if (rowArgs.Length > 2 && child is EditText rowEdit && rowEdit.Enabled) TypeInto(rowEdit, rowArgs[2]);
+                        else Tap(child, rowArgs[1]);
                     });
                     break;
                 case "select":
