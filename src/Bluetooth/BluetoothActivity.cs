@@ -85,19 +85,20 @@ namespace AlraRia.Bluetooth
         private const string BluetoothConnectPermission = Manifest.Permission.BluetoothConnect;
         private const string BluetoothScanPermission = Manifest.Permission.BluetoothScan;
         /// <summary>
-        /// Condition of the read loop in Run. Refresh and OnStop set it false, and nothing shown
-        /// sets it true again, so after that no later connection in this instance keeps reading.
+        /// Condition of the read loop in Run. Refresh and OnStop set it false; each new connection
+        /// sets it true again in BeginListenForData.
         /// </summary>
         private bool RunThread = true;
 
-        [global::Android.Content.BroadcastReceiver(Enabled = true, Exported = true)]
+        [global::Android.Content.BroadcastReceiver(Enabled = true, Exported = false)]
         private class BtReceiver : BroadcastReceiver
         {
             private BluetoothActivity activity;
 
             /// <summary>
             /// A parameterless constructor lets the platform create the receiver; the activity
-            /// field stays null in that case, and OnReceive would throw.
+            /// field stays null in that case, and OnReceive would throw. The receiver is not
+            /// exported, so other apps cannot make the platform create it.
             /// </summary>
             public BtReceiver()
             {
@@ -318,8 +319,8 @@ namespace AlraRia.Bluetooth
         protected override void OnStop()
         {
             
-            // Connect blocks the background task. Closing the socket here makes that call fail,
-            // which then runs the catch in BeginListenForData.
+            // Closing the socket ends the blocked read in Run. A connect still in progress is
+            // closed by BeginListenForData once Run sees RunThread cleared below.
             if (mmSocket != null && mmSocket.IsConnected)
             {
                 mmSocket.Close();
@@ -384,8 +385,8 @@ namespace AlraRia.Bluetooth
                     var permission = permissions[i];
                     var grantResult = grantResults[i];
 
-                    // Only the coarse location result is acted on here. A denial brings back the
-                    // location request.
+                    // A granted permission continues the chain. A coarse location denial brings
+                    // back the location request, unless the user has told it not to ask again.
                     if (permission.Equals(Manifest.Permission.AccessCoarseLocation))
                     {
                         if (grantResult == Permission.Granted)
@@ -402,11 +403,13 @@ namespace AlraRia.Bluetooth
                                 }
                             }
                         }
-                        else
+                        else if (ActivityCompat.ShouldShowRequestPermissionRationale(this, permission))
                         {
                             EnableLocationPermission();
                         }
                     }
+                    else if (grantResult == Permission.Granted)
+                        StartSearching();
                 }
             }
         }
@@ -557,6 +560,7 @@ namespace AlraRia.Bluetooth
         /// </summary>
         private void BeginListenForData(BluetoothDevice mmDevice)
         {
+            RunThread = true;
             try
             {
                 try
@@ -572,8 +576,9 @@ namespace AlraRia.Bluetooth
                 }
                 catch (Java.IO.IOException ioe)
                 {
-                    // One retry with a fresh socket. If the retry also fails, the outer catch
-                    // finishes the activity.
+                    // One retry with a fresh socket, after closing the failed one. If the retry
+                    // also fails, the outer catch finishes the activity.
+                    mmSocket?.Close();
                     mmSocket = mmDevice.CreateRfcommSocketToServiceRecord(Constants.myUUID);
                     mmSocket.Connect();
                 }
@@ -584,7 +589,7 @@ namespace AlraRia.Bluetooth
 
                 Run();
                 // The address is only saved once Run returns, which happens after RunThread is
-                // cleared.
+                // cleared or the stream ends.
                 preferencesEditor.PutString(Constants.CONNECTED_BT_DEVICE, mmDevice.Address);
                 preferencesEditor.Apply();
             }
@@ -594,6 +599,8 @@ namespace AlraRia.Bluetooth
             }
             finally
             {
+                // The loop is over, so the socket is released whichever way it ended.
+                mmSocket?.Close();
                 if (connectingDialog.IsShowing)
                     connectingDialog.Dismiss();
             }
@@ -614,10 +621,11 @@ namespace AlraRia.Bluetooth
                 try
                 {
                         byte[] sb = new byte[1024];
-                        // Read returns 0 to -1 at end of stream; a negative count makes the string
-                        // constructor throw, which the catch below absorbs, so the loop keeps
-                        // spinning.
+                        // Read returns 0 or -1 at end of stream, and throws once the socket is
+                        // closed; either ends the loop.
                         int rs = mmInputStream.Read(sb, 0, sb.Length);
+                        if (rs <= 0)
+                            break;
                         byte[] bytes = sb;
                         var result= new Java.Lang.String(bytes, 0, rs);
 
@@ -645,7 +653,7 @@ namespace AlraRia.Bluetooth
                                             // The last non-empty part is shown, so when several
                                             // readings build up before a newline, only the newest
                                             // one appears.
-                                            decimal amount = Convert.ToDecimal(str[str.Count() - 1]);
+                                            decimal amount = Convert.ToDecimal(str[str.Count() - 1], System.Globalization.CultureInfo.InvariantCulture);
                                             amount = decimal.Round(amount, 2, MidpointRounding.AwayFromZero);
                                             // Zero and negative readings are both shown as "0.00";
                                             // so is anything that does not parse.
@@ -670,6 +678,7 @@ namespace AlraRia.Bluetooth
                 }
                 catch (Exception ex)
                 {
+                    break;
                 }
 
             }

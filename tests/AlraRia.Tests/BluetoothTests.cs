@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 namespace AlraRia.Tests
@@ -40,6 +41,22 @@ namespace AlraRia.Tests
             s.Run("bt send " + Scale + " 7.");
             Assert.Contains("WeightTextView \"7.5\"", s.Run("bt send " + Scale + " 5\\n"));
             Assert.Contains("WeightTextView \"0.00\"", s.Run("bt send " + Scale + " abc\\r\\n"));
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+            try { Assert.Contains("WeightTextView \"12,46\"", s.Run("bt send " + Scale + " 12.456\\r\\n")); }
+            finally { CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("en-US"); }
+        }
+
+        [Fact]
+        public void AScaleReconnectedAfterRefreshIsReadAndADroppedLinkEndsTheLoop()
+        {
+            using var s = Connected();
+            s.Run("click BtnRefresh");
+            s.Run("item DevicesListView 0");
+            s.Run("dialog positive");
+            Assert.Contains("WeightTextView \"7.25\"", s.Run("bt send " + Scale + " 7.25\\r\\n"));
+            var screen = s.Run("bluetooth off");
+            Assert.Contains("Bluetooth permission request", screen);
+            Assert.DoesNotContain("did not settle", screen);
         }
 
         [Fact]
