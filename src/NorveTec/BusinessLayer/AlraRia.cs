@@ -778,8 +778,9 @@ namespace AlraRia
 
             ViewGroup.LayoutParams parameters = listView.LayoutParameters;
             // Total height is the sum of the row heights plus one divider between each pair of
-            // rows. For example, three rows of 100px with a 2px divider give 300 + 2 * 2 = 304px.
-            parameters.Height = totalHeight + (listView.DividerHeight * (listAdapter.Count - 1));
+            // rows. For example, three rows of 100px with a 2px divider give 300 + 2 * 2 = 304px;
+            // no rows give 0.
+            parameters.Height = totalHeight + (listView.DividerHeight * Math.Max(0, listAdapter.Count - 1));
             listView.LayoutParameters = parameters;
             listView.RequestLayout();
 
@@ -838,7 +839,7 @@ namespace AlraRia
             // value is returned without any error. Callers can only spot a failed parse by
             // checking for DateTime.MinValue.
             DateTime.TryParseExact(date, new string[] { "d/MM/yyyy", "d/M/yyyy", "dd/MM/yyyy", "dd/M/yyyy", "dd-MM-yyyy",
-                "yyyy-MM-dd hh:mm:ss.fff","M/d/yyyy hh:mm:ss tt","MM/d/yyyy hh:mm:ss tt",
+                "yyyy-MM-dd HH:mm:ss.fff","M/d/yyyy hh:mm:ss tt","MM/d/yyyy hh:mm:ss tt",
                 "M/dd/yyyy hh:mm:ss tt","MM/dd/yyyy hh:mm:ss tt","M/dd/yyyy h:mm:ss tt", "dd-MM-yyyy hh:mm:ss", "dd-MM-yyyy HH:mm:ss" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsedDate);
             return parsedDate;
         }

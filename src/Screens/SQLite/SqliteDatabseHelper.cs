@@ -129,6 +129,7 @@ namespace AlraRia.Screens.SQLite
 		public List<LoginModel> LoadAdhocVisitCompletedData(string  ClientID)
 		{
 			List<LoginModel> listLogin = new List<LoginModel>();
+			ICursor c = null;
 
 			try
 			{ 
@@ -137,7 +138,7 @@ namespace AlraRia.Screens.SQLite
 				database = db.WritableDatabase;
 				// The value is bound as a parameter rather than concatenated, so quotes in
 				// ClientID cannot change the query.
-				ICursor c = database.RawQuery(query, new string[] { ClientID ?? "" });
+				c = database.RawQuery(query, new string[] { ClientID ?? "" });
 				if (c.MoveToFirst())
 				{
 					do
@@ -161,6 +162,10 @@ namespace AlraRia.Screens.SQLite
 			catch (Exception ex)
 			{
 
+			}
+			finally
+			{
+				c?.Close();
 			}
 			return listLogin;
 		}
