@@ -142,14 +142,18 @@ namespace AlraRia.Adapter
                     view = (ViewHolder)convertView.Tag;
                 }
 
-                // A null or empty update time leaves the date text as it was, which on a recycled
-                // row may be the previous record's date.
+                // A null or empty update time clears the date text, so a recycled row does not
+                // keep the previous record's date.
                 if ((_items[position].CLN_UpdatedOn ?? "") != "")
                 {
                     // The string is read as dd/MM/yyyy and written back in the same pattern, e.g.
                     // "05/03/2023" stays "05/03/2023".
                     view.txtViewYear.Text = _items[position].CLN_UpdatedOn.ToDate("dd/MM/yyyy").ToString("dd/MM/yyyy");
                     view.txtViewYear.SetTextSize(Android.Util.ComplexUnitType.Px, activity.Resources.GetDimensionPixelSize(Resource.Dimension.textSizeXSmall));
+                }
+                else
+                {
+                    view.txtViewYear.Text = "";
                 }
                 view.txtViewMonth.Text = _items[position].CLN_Notes;
                 view.txtViewMonth.SetTextColor(activity.Resources.GetColor(Resource.Color.colorBlack));
@@ -159,6 +163,7 @@ namespace AlraRia.Adapter
                 if ((_items[position].CLN_AttachmentName ?? "") != "")
                 {
                     view.downLoadimg.SetImageResource(Resource.Drawable.download);
+                    view.downLoadimg.Enabled = true;
                     view.txtViewAttachment.Visibility = ViewStates.Visible;
                     view.txtViewAttachment.Text = _items[position].CLN_AttachmentName ?? "";
                 }
@@ -169,30 +174,38 @@ namespace AlraRia.Adapter
                     view.txtViewAttachment.Visibility = ViewStates.Gone;
                 }
 
-                // Odd rows get a translucent grey stripe; even rows are not reset, so a recycled
-                // odd-row view keeps the stripe.
+                // Odd rows get a translucent grey stripe; even rows are cleared, so a recycled
+                // odd-row view does not keep the stripe.
                 if (position % 2 != 0)
                 {
                     convertView.SetBackgroundColor(Color.ParseColor("#1A848484"));
                 }
-
-                // A new handler is added on every bind, so a recycled view can fire several times
-                // per tap, each with the position it was bound at.
-                view.downLoadimg.Click += delegate
+                else
                 {
-                    try
+                    convertView.SetBackgroundColor(Color.Transparent);
+                }
+
+                // The handler is added once per view and reads the position of the latest bind
+                // from the holder, so a recycled view fires once, for the row it shows.
+                view.position = position;
+                if (!view.downLoadimg.HasOnClickListeners)
+                {
+                    view.downLoadimg.Click += delegate
                     {
-                        if (customListner != null)
+                        try
                         {
-                            // Passes the shown attachment name and the record's attachment string
-                            // to the listener.
-                            customListner.onButtonClickListner(position, view.txtViewAttachment.Text??"", _items[position].CLN_Attachment);
+                            if (customListner != null)
+                            {
+                                // Passes the shown attachment name and the record's attachment string
+                                // to the listener.
+                                customListner.onButtonClickListner(view.position, view.txtViewAttachment.Text??"", _items[view.position].CLN_Attachment);
+                            }
                         }
-                    }
-                    catch (Exception ex)
-                    {
-                    }
-                };
+                        catch (Exception ex)
+                        {
+                        }
+                    };
+                }
 
 
 
@@ -264,6 +277,7 @@ namespace AlraRia.Adapter
             public TextView txtViewAttachment { get; set; }
             public ImageView downLoadimg { get; set; }
             public LinearLayout innerLinearLayout { get; set; }
+            public int position { get; set; }
         }
         /// <summary>
         /// Implemented by the hosting screen to receive download taps.

@@ -102,9 +102,9 @@ namespace AlraRia.Adapter
                             if ((p.ToLower()).Contains(constraintString.ToLower()))
                                 suggestions.Add(p);
 
-                        // Replaced on the filter thread, so Count and GetItem may see it before
-                        // PublishResults notifies the list.
-                        barcodeAutoCompleteAdapter._filterdisplay = suggestions;
+                        // Replaced on the UI thread, where Count and GetItem read it; the swap is
+                        // queued ahead of PublishResults, which then notifies the list.
+                        barcodeAutoCompleteAdapter._context.RunOnUiThread(() => barcodeAutoCompleteAdapter._filterdisplay = suggestions);
 
                         var values = new Java.Lang.Object[suggestions.Count];
 

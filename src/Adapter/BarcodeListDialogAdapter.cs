@@ -273,6 +273,10 @@ namespace AlraRia.Adapter
                     // Converts dd/MM/yyyy to dd-MM-yyyy, e.g. "05/03/2023" becomes "05-03-2023".
                     view.list_row_txt_Time.Text = _items[position].PU_PURCHASDATE.ToDate("dd/MM/yyyy").ToString("dd-MM-yyyy");
                 }
+                else
+                {
+                    view.list_row_txt_Time.Text = "";
+                }
                 view.list_row_txt_Time.SetTextColor(activity.Resources.GetColor(Resource.Color.colorOrangeDark));
                 Android.Graphics.Drawables.Drawable drawable = activity.Resources.GetDrawable(Resource.Drawable.pagination_border);
 
@@ -407,15 +411,21 @@ namespace AlraRia.Adapter
                 }
                 view.txtItemName.Text = _items[position].IT_Name;
                 view.txtReqQuantity.Text = _items[position].PUD_RequiredQTY;
-                // Status "4" or "5" disables and dims the remove icon; it is never re-enabled, so
-                // a recycled view stays disabled for later rows.
+                // Status "4" or "5" disables and dims the remove icon; any other status enables
+                // it again, so a recycled view follows its new row.
                 if ((_items[position].STS_ID ?? "") == "4" || (_items[position].STS_ID ?? "") == "5")
                 {
                     view.removeImg.Enabled = false;
                     view.removeImg.SetColorFilter(Color.ParseColor("#33263238"), PorterDuff.Mode.Multiply);
                 }
-                // The handler is attached only once per view, so the position it captured stays
-                // the one from the first bind even after recycling.
+                else
+                {
+                    view.removeImg.Enabled = true;
+                    view.removeImg.ClearColorFilter();
+                }
+                // The handler is attached only once per view and reads the position of the latest
+                // bind from the holder, so a recycled view reports the row it shows.
+                view.position = position;
                 if (!view.removeImg.HasOnClickListeners)
                 {
                     view.removeImg.Focusable = false;
@@ -426,9 +436,9 @@ namespace AlraRia.Adapter
                         {
                             if (customListner != null)
                             {
-                                // The listener receives the item name as shown plus that captured
+                                // The listener receives the item name as shown plus that row's
                                 // position.
-                                customListner.onButtonClickListner(position, view.txtItemName.Text ?? "");
+                                customListner.onButtonClickListner(view.position, view.txtItemName.Text ?? "");
                             }
                         }
                         catch (Exception ex)
@@ -439,6 +449,10 @@ namespace AlraRia.Adapter
                 if (position % 2 != 0)
                 {
                     convertView.SetBackgroundColor(Color.ParseColor("#1A848484"));
+                }
+                else
+                {
+                    convertView.SetBackgroundColor(Color.Transparent);
                 }
 
 
@@ -525,6 +539,7 @@ namespace AlraRia.Adapter
             public TextView txtItemName { get; set; }
             public TextView txtReqQuantity { get; set; }
             public ImageView removeImg { get; set; }
+            public int position { get; set; }
         }
         /// <summary>
         /// Implemented by the host to handle removing an item line.

@@ -81,12 +81,15 @@ namespace AlraRia.Adapter
                 objViewHolder = ((ViewHolder)convertView.Tag);
 
 
-                // The two date fields are only written when a value is present. A recycled row
-                // with an empty date therefore keeps the date shown by the earlier row that used
-                // it.
+                // The two date fields are cleared when no value is present, so a recycled row does
+                // not keep the date shown by the earlier row that used it.
                 if ((_items[position].PD_PaidDate ?? "") != "")
                 {
                     objViewHolder.editTxt_CB_paymentDate.Text = Convert.ToDateTime(_items[position].PD_PaidDate??"").ToString("dd/MM/yyyy");
+                }
+                else
+                {
+                    objViewHolder.editTxt_CB_paymentDate.Text = "";
                 }
                 // A missing amount shows as "0.00". A value like "1250.5" becomes "1250.50". Both
                 // Convert calls use the device culture, so a string that doesn't parse throws and
@@ -96,6 +99,10 @@ namespace AlraRia.Adapter
                 {
                     objViewHolder.editTxt_CB_paymentCheqDate.Text = Convert.ToDateTime(_items[position].PD_PaidChequeDate??"").ToString("dd/MM/yyyy");
 
+                }
+                else
+                {
+                    objViewHolder.editTxt_CB_paymentCheqDate.Text = "";
                 }
                 objViewHolder.editTxt_CB_paymentCheqNo.Text = _items[position].PD_PaidChequeNo;
                 objViewHolder.editTxt_CB_paymentBankName.Text = _items[position].PD_BankName;
@@ -109,8 +116,8 @@ namespace AlraRia.Adapter
                     objViewHolder.checkBox_isCheckClear.Checked = false;
 
                 // Mode "2" shows the row as a cheque and "4" as a bank transfer, relabelling the
-                // date and number fields to match. Any other mode changes neither the boxes nor
-                // the labels, so a recycled row keeps the previous row's state.
+                // date and number fields to match. Any other mode clears both boxes and labels,
+                // so a recycled row does not keep the previous row's state.
                 if (_items[position].CB_PaymentMode_CTO_ID == "2")
                 {
                     objViewHolder.checkBox_cheque.Checked = true;
@@ -125,12 +132,23 @@ namespace AlraRia.Adapter
                     objViewHolder.txt_CB_paymentCheqDate.Text = this.activity.GetString(Resource.String.BankTransferDate);
                     objViewHolder.txt_CB_paymentCheqNo.Text = this.activity.GetString(Resource.String.BankReferenceNumber);
                 }
+                else
+                {
+                    objViewHolder.checkBox_cheque.Checked = false;
+                    objViewHolder.checkBox_BankTransfr.Checked = false;
+                    objViewHolder.txt_CB_paymentCheqDate.Text = "";
+                    objViewHolder.txt_CB_paymentCheqNo.Text = "";
+                }
 
-                // Odd rows get a translucent grey. Even rows never reset their colour, so a
-                // recycled odd row can carry its shading into an even position.
+                // Odd rows get a translucent grey. Even rows are cleared, so a recycled odd row
+                // does not carry its shading into an even position.
                 if (position % 2 != 0)
                 {
                     convertView.SetBackgroundColor(Android.Graphics.Color.ParseColor("#1A848484"));
+                }
+                else
+                {
+                    convertView.SetBackgroundColor(Android.Graphics.Color.Transparent);
                 }
             }
             catch (System.Exception)

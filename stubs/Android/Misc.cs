@@ -229,6 +229,8 @@ namespace Android.Graphics
         public int ToArgb { get; }
         public byte A => (byte)(ToArgb >> 24);
 
+        public static Color Transparent => new Color(0);
+
         /// <summary>#RRGGBB or #AARRGGBB.</summary>
         public static Color ParseColor(string colorString)
         {

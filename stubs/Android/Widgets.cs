@@ -104,6 +104,8 @@ namespace Android.Widget
         }
 
         public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
+
+        public void ClearColorFilter() => ColorFilter = null;
     }
 
     public interface IAdapter : Android.Runtime.IJavaObject

@@ -61,6 +61,46 @@ namespace AlraRia.Tests
             }
         }
 
+        private static string Row(string section, int row)
+        {
+            int start = section.IndexOf("row " + row + ":");
+            int end = section.IndexOf("row " + (row + 1) + ":", start);
+            return section.Substring(start, (end < 0 ? section.Length : end) - start);
+        }
+
+        [Fact]
+        public void ARecycledRowShowsAndReportsOnlyTheRowItIsBoundTo()
+        {
+            var (s, lists) = Open();
+            using (s)
+            {
+                var phone = s.Device.Phone;
+                // As a scrolling ListView does: a row's view is handed back to the adapter for another position.
+                void Recycle(string name, int from, int to) => phone.Invoke(() => lists.Lists[name].Adapter.GetView(to, lists.Lists[name].GetChildAt(from), lists.Lists[name]));
+                Recycle("CallLogDownloadAdapter", 1, 0);
+                Recycle("ViewMonthlyBillPaymentAdapter", 1, 2);
+                Recycle("PurchaseReqDetailAdapter", 1, 0);
+                var screen = s.Run("screen");
+                var attachment = Row(Section(screen, "CallLogDownloadAdapter"), 1);
+                Assert.Contains("ImageView list_row_img1 image=download\n", attachment);
+                Assert.DoesNotContain("#1A848484", attachment);
+                var payment = Row(Section(screen, "ViewMonthlyBillPaymentAdapter"), 1);
+                Assert.DoesNotContain(" checked", payment);
+                Assert.Contains("TextView txt_CB_paymentCheqNo \"\"", payment);
+                Assert.Contains("EditText editTxt_CB_paymentDate \"\"", payment);
+                Assert.Contains("EditText editTxt_CB_paymentCheqDate \"\"", payment);
+                Assert.DoesNotContain("#1A848484", payment);
+                Assert.DoesNotContain("#1A848484", Row(Section(screen, "PurchaseReqDetailAdapter"), 1));
+                phone.Invoke(() => lists.Lists["CallLogDownloadAdapter"].GetChildAt(1).FindViewById(Resource.Id.list_row_img1).PerformClick());
+                Assert.Single(lists.Events);
+                Assert.Equal("Receipt for extra pickup CL-1001\n", File.ReadAllText(Path.Combine(ListsActivity.DownloadFolder, "receipt.txt")));
+                phone.Invoke(() => lists.Lists["PurchaseReqDetailAdapter"].GetChildAt(1).FindViewById(Resource.Id.removeImg).PerformClick());
+                var items = Section(s.Run("screen"), "PurchaseReqDetailAdapter");
+                Assert.DoesNotContain("Yellow bags", items);
+                Assert.Contains("Red bags", items);
+            }
+        }
+
         [Fact]
         public void ListenersDownloadRemoveAndTheFilterIgnoresCase()
         {
