@@ -680,7 +680,7 @@ _Activity.spData.GetString("US_Name",""),
                     // dismissed.
                     if (commonError == "")
                     {
-                        if (serviceError != "")
+                        if (serviceReturnError)
                         {
                             // Passing true replaces the service's own message with "Unknown
                             // Exception", so the text in serviceError is never shown to the user.

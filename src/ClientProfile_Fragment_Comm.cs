@@ -483,7 +483,10 @@ namespace AlraRia
                 ((ClientProfileFragmentTab)Activity).SaveClientDetailList()[0].CP_Phone2 = editTxt_cp_org_Phone2.Text ?? "";
                 ((ClientProfileFragmentTab)Activity).SaveClientDetailList()[0].CP_Phone3 = editTxt_cp_org_Phone3.Text ?? "";
                 ((ClientProfileFragmentTab)Activity).SaveClientDetailList()[0].CP_Fax = editTxt_cp_org_Fax.Text ?? "";
-                ((ClientProfileFragmentTab)Activity).SaveClientDetailList()[0].CP_CTY_City = LoadCity[spnr_comm_city.SelectedItemPosition].CTY_ID;
+                // The spinner is display-only, so a stored city id that matches no loaded city is
+                // kept rather than replaced by the first city the spinner shows.
+                if (LoadCity.Any(x => (x.CTY_ID ?? "") == myList[0].CP_CTY_City))
+                    ((ClientProfileFragmentTab)Activity).SaveClientDetailList()[0].CP_CTY_City = LoadCity[spnr_comm_city.SelectedItemPosition].CTY_ID;
                 ((ClientProfileFragmentTab)Activity).SaveClientDetailList()[0].CP_City = editTxt_cp_ddressCityOther.Text ?? "";
             }
             catch (Exception) { }
@@ -623,8 +626,7 @@ namespace AlraRia
             private string insertionString = string.Empty;
             private string ResultString = string.Empty;
             /// <summary>
-            /// PrModel, callNo, insertionString and serviceReturnError are not read by the save
-            /// flow.
+            /// PrModel, callNo and insertionString are not read by the save flow.
             /// </summary>
             private NorveTec.BusinessLayer.CallLogModel PrModel = new NorveTec.BusinessLayer.CallLogModel();
             private string callNo = string.Empty;
@@ -769,7 +771,7 @@ namespace AlraRia
                     // shown per save.
                     if (commonError == "")
                     {
-                        if (serviceError != "")
+                        if (serviceReturnError)
                         {
                             _Activity.UnknownExceptionAlertSave(serviceError, _Activity.GetString(Resource.String.AlertError), true);
                             serviceReturnError = false;

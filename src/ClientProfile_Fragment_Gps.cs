@@ -107,9 +107,9 @@ namespace AlraRia
                     if (IsNumeric(e.Text.ToString()))
                     {
                         // Both handlers get the whole field text in e.Text, not just the typed
-                        // characters. A dot at index 0 or 1 strips every dot from the field, so
-                        // "1.5" becomes "15" and ".5" becomes "5". A dot at index 2 or later is
-                        // kept, so "12.5" stays as typed.
+                        // characters. All digits means no dot, so only the degree limit below
+                        // applies here; a leading dot is stripped in the branch for other text, so
+                        // ".5" becomes "5" while "1.5" and "12.5" stay as typed.
                         if (e.Text.ToString().IndexOf(".") > -1 && (e.Text.ToString().IndexOf(".") < 2))
                         {
                             // Setting Text raises TextChanged again. The second pass sees text
@@ -120,17 +120,17 @@ namespace AlraRia
                             // the end to let typing continue.
                             editTxt_cp_GPS_Longitude.SetSelection(editTxt_cp_GPS_Longitude.Text.Length);
                         }
-                        else if (Convert.ToInt32(e.Text.ToString()) > 99)
+                        else if (Convert.ToInt32(e.Text.ToString()) > 180)
                         {
-                            // The cut length comes from e.Text, which holds the same text as the
-                            // field at this point.
+                            // Longitude runs to 180 degrees. The cut length comes from e.Text,
+                            // which holds the same text as the field at this point.
                             editTxt_cp_GPS_Longitude.Text = editTxt_cp_GPS_Longitude.Text.Substring(0, e.Text.ToString().Length - 1);
                             editTxt_cp_GPS_Longitude.SetSelection(editTxt_cp_GPS_Longitude.Text.Length);
                         }
                     }
                     else
                     {
-                        if (e.Text.ToString().IndexOf(".") > -1 && (e.Text.ToString().IndexOf(".") < 2))
+                        if (e.Text.ToString().IndexOf(".") == 0)
                         {
                             editTxt_cp_GPS_Longitude.Text = editTxt_cp_GPS_Longitude.Text.Replace(".", "");
                             editTxt_cp_GPS_Longitude.SetSelection(editTxt_cp_GPS_Longitude.Text.Length);
@@ -147,8 +147,8 @@ namespace AlraRia
         }
 
         /// <summary>
-        /// Applies the same rules to latitude as the longitude handler: a dot at index 0 or 1
-        /// removes all dots, and an all-digit value over 99 loses its last digit.
+        /// Applies the same rules to latitude as the longitude handler: a leading dot removes all
+        /// dots, and an all-digit value over 99 loses its last digit.
         /// </summary>
         private void editTxt_cp_GPS_Latitude_TextChanged(object sender, Android.Text.TextChangedEventArgs e)
         {
@@ -174,7 +174,7 @@ namespace AlraRia
                     }
                     else
                     {
-                        if (e.Text.ToString().IndexOf(".") > -1 && (e.Text.ToString().IndexOf(".") < 2))
+                        if (e.Text.ToString().IndexOf(".") == 0)
                         {
                             editTxt_cp_GPS_Latitude.Text = editTxt_cp_GPS_Latitude.Text.Replace(".", "");
                             editTxt_cp_GPS_Latitude.SetSelection(editTxt_cp_GPS_Latitude.Text.Length);
@@ -659,7 +659,7 @@ namespace AlraRia
                     // and only the progress dialog closes.
                     if (commonError == "")
                     {
-                        if (serviceError != "")
+                        if (serviceReturnError)
                         {
                             _Activity.UnknownExceptionAlertSave(serviceError, _Activity.GetString(Resource.String.InformationDialogTitle), true);
                             serviceReturnError = false;

@@ -609,8 +609,8 @@ namespace AlraRia
                     // replaces that text with a generic message.
                     if (ResultString.Contains("ErrorMsg"))
                     {
-                        // serviceReturnError is set here, but only serviceError decides which
-                        // alert is shown.
+                        // serviceReturnError decides which alert is shown, even when nothing
+                        // follows the marker.
                         serviceError = ResultString.ToString().Replace("ErrorMsg", "");
                         serviceReturnError = true;
                         return null;
@@ -635,7 +635,7 @@ namespace AlraRia
                     if (commonError == "")
                     {
 
-                        if (serviceError != "")
+                        if (serviceReturnError)
                         {
                             _Activity.UnknownExceptionAlertSave(serviceError, _Activity.GetString(Resource.String.AlertTitle), true);
                             serviceReturnError = false;

@@ -453,8 +453,9 @@ namespace AlraRia
                     }
 
                     // The free-text city is required only when the selected city's CTY_ID is "2",
-                    // the same ID that makes its row visible.
-                    if ((wcCity_List[spnr_WC_city.SelectedItemPosition].CTY_ID ?? "") == "2" && editTxt_cp_WC_addressCityOther.Text.Trim() == string.Empty)
+                    // the same ID that makes its row visible. With no city list nothing is
+                    // selected, and the messages above are still shown.
+                    if (spnr_WC_city.SelectedItemPosition > -1 && (wcCity_List[spnr_WC_city.SelectedItemPosition].CTY_ID ?? "") == "2" && editTxt_cp_WC_addressCityOther.Text.Trim() == string.Empty)
                         InputErrMsg = InputErrMsg + "Waste Collection City is required" + "\n";
 
                     // Messages are joined with newlines into a single dialog rather than one
@@ -652,8 +653,9 @@ namespace AlraRia
                 saveModel.CP_WSHKInCharge = editTxt_cp_WC_namHKInchrge.Text.Trim();
                 saveModel.CP_WSHKContantNo = editTxt_cp_WC_namHKInchrgeContNo.Text.Trim();
                 // Both the chosen city ID and the free-text city are stored, whichever city is
-                // selected.
-                saveModel.CP_CTY_WCCity = wcCity_List[spnr_WC_city.SelectedItemPosition].CTY_ID;
+                // selected; with no city list the stored ID is kept.
+                if (spnr_WC_city.SelectedItemPosition > -1)
+                    saveModel.CP_CTY_WCCity = wcCity_List[spnr_WC_city.SelectedItemPosition].CTY_ID;
                 saveModel.CP_WCCity = editTxt_cp_WC_addressCityOther.Text.Trim();
             }
             catch (Exception ex)
@@ -792,7 +794,7 @@ namespace AlraRia
                     // message.
                     if (commonError == "")
                     {
-                        if (serviceError != "")
+                        if (serviceReturnError)
                         {
                             // serviceErr is true, so the dialog shows "Unknown Exception" in place
                             // of the service text.

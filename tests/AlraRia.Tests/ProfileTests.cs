@@ -5,9 +5,9 @@ namespace AlraRia.Tests
 {
     public class ProfileTests
     {
-        private static Session OpenProfile()
+        private static Session OpenProfile(string user = "greenvalley", string password = "gv@123")
         {
-            var s = new Session();
+            var s = new Session(user, password);
             s.Run("item gridView_menu 1");
             return s;
         }
@@ -49,13 +49,25 @@ namespace AlraRia.Tests
         }
 
         [Fact]
-        public void GpsCoordinatesFollowTheDotAndNinetyNineRules()
+        public void ACityIdMatchingNoLoadedCityIsKeptOnSave()
+        {
+            using var s = OpenProfile("sunrise", "sun@456");
+            s.Run("tab 1");
+            Assert.Contains("Records are saved successfully", s.Run("menu add_save"));
+            Assert.Equal("5", s.Field("GetClientProfile", "CL0002", "CP_CTY_City"));
+        }
+
+        [Fact]
+        public void GpsCoordinatesKeepTheirDotAndCapTheDegrees()
         {
             using var s = OpenProfile();
             s.Run("tab 2");
-            Assert.Contains("editTxt_cp_GPS_Latitude \"15\"", s.Run("type editTxt_cp_GPS_Latitude 1.5"));
+            Assert.Contains("editTxt_cp_GPS_Latitude \"1.5\"", s.Run("type editTxt_cp_GPS_Latitude 1.5"));
             Assert.Contains("editTxt_cp_GPS_Latitude \"12\"", s.Run("type editTxt_cp_GPS_Latitude 123"));
             Assert.Contains("editTxt_cp_GPS_Longitude \"80.21\"", s.Run("type editTxt_cp_GPS_Longitude 80.21"));
+            Assert.Contains("editTxt_cp_GPS_Longitude \"8.5\"", s.Run("type editTxt_cp_GPS_Longitude 8.5"));
+            Assert.Contains("editTxt_cp_GPS_Longitude \"123\"", s.Run("type editTxt_cp_GPS_Longitude 123"));
+            Assert.Contains("editTxt_cp_GPS_Longitude \"18\"", s.Run("type editTxt_cp_GPS_Longitude 181"));
         }
 
         [Fact]
