@@ -20,7 +20,7 @@ using System.Timers;
 using AlraRia.Screens.WebService;
 using Net = Android.Net;
 using SAppCompatV7 = Android.Support.V7;
-using SAppfglytLG = Android.Support.V4 ;
+using SupportV4 = Android.Support.V4;
 using NorveTec.BusinessLayer;
 using NorveTec;
 
@@ -28,7 +28,7 @@ using NorveTec;
 namespace AlraRia
 {
     [Activity( Exported = false, Label = "Call Log", Theme = "@style/CustomActionBarTheme", WindowSoftInputMode = Android.Views.SoftInput.StateHidden | Android.Views.SoftInput.AdjustPan)]
-    public class ClientProfile_Fragment_Comm : SAppfglytLG.App.Fragment
+    public class ClientProfile_Fragment_Comm : SupportV4.App.Fragment
     {
         WebserviceSync wcfService = new WebserviceSync();
         ISharedPreferences spData;
