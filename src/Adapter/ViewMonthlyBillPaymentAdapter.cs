@@ -62,17 +62,17 @@ namespace AlraRia.Adapter
                     // stored in its Tag.
                     convertView = inflator.Inflate(Resource.Layout.ViewMonthlyBillPaymentRow, null);
                     ViewHolder holder = new ViewHolder();
-                    holder.editTxt_CB_paymentDate = Android.Runtime.Extensions.JavaCast<EditText>(convertView.FindViewById(Resource.Id.editTxt_CB_paymentDate));
-                    holder.editTxt_CB_paymentAmount = Android.Runtime.Extensions.JavaCast<EditText>(convertView.FindViewById(Resource.Id.editTxt_CB_paymentAmount));
-                    holder.editTxt_CB_paymentCheqDate = Android.Runtime.Extensions.JavaCast<EditText>(convertView.FindViewById(Resource.Id.editTxt_CB_paymentCheqDate));
-                    holder.editTxt_CB_paymentCheqNo = Android.Runtime.Extensions.JavaCast<EditText>(convertView.FindViewById(Resource.Id.editTxt_CB_paymentCheqNo));
-                    holder.editTxt_CB_paymentBankName = Android.Runtime.Extensions.JavaCast<EditText>(convertView.FindViewById(Resource.Id.editTxt_CB_paymentBankName));
-                    holder.editTxt_CB_paymentPaidRemark = Android.Runtime.Extensions.JavaCast<EditText>(convertView.FindViewById(Resource.Id.editTxt_CB_paymentPaidRemark));
-                    holder.checkBox_cheque = Android.Runtime.Extensions.JavaCast<CheckBox>(convertView.FindViewById(Resource.Id.chKCB_cheque));
-                    holder.checkBox_BankTransfr = Android.Runtime.Extensions.JavaCast<CheckBox>(convertView.FindViewById(Resource.Id.chKCB_BankTransfr));
-                    holder.checkBox_isCheckClear = Android.Runtime.Extensions.JavaCast<CheckBox>(convertView.FindViewById(Resource.Id.chKCB_IsChqeueClear));
-                    holder.txt_CB_paymentCheqDate = Android.Runtime.Extensions.JavaCast<TextView>(convertView.FindViewById(Resource.Id.txt_CB_paymentCheqDate));
-                    holder.txt_CB_paymentCheqNo = Android.Runtime.Extensions.JavaCast<TextView>(convertView.FindViewById(Resource.Id.txt_CB_paymentCheqNo));
+                    holder.editTxt_CB_paymentDate = convertView.FindViewById<EditText>(Resource.Id.editTxt_CB_paymentDate);
+                    holder.editTxt_CB_paymentAmount = convertView.FindViewById<EditText>(Resource.Id.editTxt_CB_paymentAmount);
+                    holder.editTxt_CB_paymentCheqDate = convertView.FindViewById<EditText>(Resource.Id.editTxt_CB_paymentCheqDate);
+                    holder.editTxt_CB_paymentCheqNo = convertView.FindViewById<EditText>(Resource.Id.editTxt_CB_paymentCheqNo);
+                    holder.editTxt_CB_paymentBankName = convertView.FindViewById<EditText>(Resource.Id.editTxt_CB_paymentBankName);
+                    holder.editTxt_CB_paymentPaidRemark = convertView.FindViewById<EditText>(Resource.Id.editTxt_CB_paymentPaidRemark);
+                    holder.checkBox_cheque = convertView.FindViewById<CheckBox>(Resource.Id.chKCB_cheque);
+                    holder.checkBox_BankTransfr = convertView.FindViewById<CheckBox>(Resource.Id.chKCB_BankTransfr);
+                    holder.checkBox_isCheckClear = convertView.FindViewById<CheckBox>(Resource.Id.chKCB_IsChqeueClear);
+                    holder.txt_CB_paymentCheqDate = convertView.FindViewById<TextView>(Resource.Id.txt_CB_paymentCheqDate);
+                    holder.txt_CB_paymentCheqNo = convertView.FindViewById<TextView>(Resource.Id.txt_CB_paymentCheqNo);
 
                     convertView.Tag = holder;
                 }

@@ -46,11 +46,11 @@ namespace AlraRia.Adapter
                 // never read back.
                 convertView = inflator.Inflate(Resource.Layout.ViewDistWiseVisitsSummaryRow, null);
                 ViewHolder holder = new ViewHolder();
-                holder.relativeLayoutBG = Android.Runtime.Extensions.JavaCast<RelativeLayout>(convertView.FindViewById(Resource.Id.relativeLayoutBG));
-                holder.txtViewVistDate = Android.Runtime.Extensions.JavaCast<TextView>(convertView.FindViewById(Resource.Id.txtViewVistDate));
-                holder.txtViewRemark = Android.Runtime.Extensions.JavaCast<TextView>(convertView.FindViewById(Resource.Id.txtViewRemark));
-                holder.txtViereason = Android.Runtime.Extensions.JavaCast<TextView>(convertView.FindViewById(Resource.Id.txtViereason));
-                holder.img_arrow = Android.Runtime.Extensions.JavaCast<ImageView>(convertView.FindViewById(Resource.Id.img_arrow));
+                holder.relativeLayoutBG = convertView.FindViewById<RelativeLayout>(Resource.Id.relativeLayoutBG);
+                holder.txtViewVistDate = convertView.FindViewById<TextView>(Resource.Id.txtViewVistDate);
+                holder.txtViewRemark = convertView.FindViewById<TextView>(Resource.Id.txtViewRemark);
+                holder.txtViereason = convertView.FindViewById<TextView>(Resource.Id.txtViereason);
+                holder.img_arrow = convertView.FindViewById<ImageView>(Resource.Id.img_arrow);
 
                 convertView.Tag = holder;
                 // A null date is not equal to "", so it goes into this branch. If the activity is
@@ -74,29 +74,29 @@ namespace AlraRia.Adapter
                 // Remark and reason hide when empty, so a row without them takes up less height.
                 if ((_items[position].CV_REMARK??"") != "")
                 {
-                    (holder.txtViewRemark as View).Visibility = ViewStates.Visible;
+                    holder.txtViewRemark.Visibility = ViewStates.Visible;
                     holder.txtViewRemark.Text = _items[position].CV_REMARK;
                 }
                 else
                 {
-                    (holder.txtViewRemark as View).Visibility = ViewStates.Gone;
+                    holder.txtViewRemark.Visibility = ViewStates.Gone;
                     holder.txtViewRemark.Text = "";
                 }
                 if ((_items[position].CVD_MISSEDREASON??"") != "")
                 {
-                    (holder.txtViereason as View).Visibility = (ViewStates.Visible);
+                    holder.txtViereason.Visibility = ViewStates.Visible;
                     holder.txtViereason.Text =_items[position].CVD_MISSEDREASON;
                 }
                 else
                 {
                     holder.txtViereason.Text = "";
-                    (holder.txtViereason as View).Visibility= (ViewStates.Gone);
+                    holder.txtViereason.Visibility= ViewStates.Gone;
                 }
                 // BackGround must be a colour string that ParseColor accepts. If it isn't, the
                 // exception skips the arrow setup for this row.
                 convertView.SetBackgroundColor(Android.Graphics.Color.ParseColor(_items[position].BackGround));
 
-                (holder.img_arrow as View).Tag = position;
+                holder.img_arrow.Tag = position;
                 holder.img_arrow.SetImageResource(_items[position].ArrowColor);
             }
             catch (System.Exception)

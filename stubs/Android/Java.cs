@@ -9,14 +9,6 @@ namespace Android.Runtime
 {
     public interface IJavaObject : IDisposable { }
 
-    public static class Extensions
-    {
-        public static TResult JavaCast<TResult>(this IJavaObject instance) where TResult : class, IJavaObject
-        {
-            return (TResult)instance;
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute { }
 }
