@@ -138,7 +138,6 @@ namespace AlraRia.Adapter
                 }
                 else
                 {
-                    view = new ViewHolder();
                     view = (ViewHolder)convertView.Tag;
                 }
 

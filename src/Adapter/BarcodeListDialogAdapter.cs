@@ -254,7 +254,6 @@ namespace AlraRia.Adapter
                 }
                 else
                 {
-                    view = new ViewHolder();
                     view = (ViewHolder)convertView.Tag;
                 }
                 view.txtView_PR_No.Text = _items[position].PU_PURCHASENO;
@@ -406,7 +405,6 @@ namespace AlraRia.Adapter
                 }
                 else
                 {
-                    view = new ViewHolder();
                     view = (ViewHolder)convertView.Tag;
                 }
                 view.txtItemName.Text = _items[position].IT_Name;

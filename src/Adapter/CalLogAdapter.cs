@@ -52,7 +52,6 @@ namespace AlraRia.Adapter
                 }
                 else
                 {
-                    view = new ViewHolder();
                     view = (ViewHolder)convertView.Tag;
                 }
 

@@ -76,9 +76,7 @@ namespace AlraRia.Adapter
 
                     convertView.Tag = holder;
                 }
-                // The new holder is replaced at once by the one taken from the Tag.
-                ViewHolder objViewHolder = new ViewHolder();
-                objViewHolder = ((ViewHolder)convertView.Tag);
+                ViewHolder objViewHolder = (ViewHolder)convertView.Tag;
 
 
                 // The two date fields are cleared when no value is present, so a recycled row does

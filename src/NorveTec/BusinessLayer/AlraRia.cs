@@ -407,7 +407,6 @@ namespace NorveTec.Adapter
                 }
                 else
                 {
-                    holder = new ViewHolder();
                     holder = (ViewHolder)convertView.Tag;
                 }
                 // Images and titles are read by the same position, but Count comes from
