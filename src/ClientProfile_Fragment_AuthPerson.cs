@@ -123,8 +123,7 @@ namespace AlraRia
             string mText = string.Empty;
             try
             {
-                string calllogtext = textview.Text;
-                mText = setString(calllogtext.ToString());
+                mText = setString(textview.Text.ToString());
                 return Html.FromHtml(mText);
             }
             catch (System.Exception ex)
@@ -140,8 +139,7 @@ namespace AlraRia
                 // Wraps the label in grey and adds a red asterisk for Html.FromHtml. The label
                 // text is inserted without escaping, so a label containing '<' or '&' would be
                 // read as markup.
-                string calllogtext = "<font color=#7B7A68>" + getText + "</font>" + " " + "<font color=#FF0000>" + "*" + "</font>";
-                return calllogtext;
+                return "<font color=#7B7A68>" + getText + "</font>" + " " + "<font color=#FF0000>" + "*" + "</font>";
             }
             catch (System.Exception ex)
             {
@@ -332,8 +330,7 @@ namespace AlraRia
                 // has no effect.
                 DateTimeFormat = "MM/dd/yyyy hh:mm aa";
                 Java.Text.DateFormat dateFormat = new SimpleDateFormat(DateTimeFormat, Java.Util.Locale.Us);
-                Java.Util.Date currentLocalTime = dateFormat.Parse(DateTimeVal);
-                return currentLocalTime;
+                return dateFormat.Parse(DateTimeVal);
 
             }
             catch (System.Exception ex)
@@ -588,7 +585,7 @@ namespace AlraRia
                     // commonError.
                     Java.Util.Date callLogDateTe = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, laddateString);
                     // Re-formats to "yyyy-MM-dd HH:mm" with the 24-hour field, e.g. "2024-03-07 14:05".
-                    string conVcalllogdatestr = new SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(callLogDateTe).ToString();
+                    string conVcalllogdatestr = new SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(callLogDateTe);
 
 // Values are matched to paramName purely by position, so this array and paramName must keep the
 // same order and length; inserting a field in one list only shifts every later value onto the
@@ -653,7 +650,7 @@ _Activity.spData.GetString("US_Name",""),
                     // the marker is stripped and the remaining text is kept as the error.
                     if (ResultString.Contains("ErrorMsg") == true)
                     {
-                        serviceError = ResultString.ToString().Replace("ErrorMsg", "");
+                        serviceError = ResultString.Replace("ErrorMsg", "");
                         serviceReturnError = true;
                         return null;
                     }
@@ -704,8 +701,7 @@ _Activity.spData.GetString("US_Name",""),
         ((ClientProfileFragmentTab)_Activity.Activity).BackPressEventFire();
         alert.Dispose();
     });
-                                Dialog passwordDialog = alert.Create();
-                                passwordDialog.Show();
+                                alert.Create().Show();
                             }
                         }
                     }

@@ -405,8 +405,7 @@ namespace AlraRia
                             // task starts, because the background save reads every value from
                             // SaveClientDetailList()[0] and not from the views.
                             saveListData();
-                            OnLineSAVEData ChkOnLineSrch = new OnLineSAVEData(this);
-                            ChkOnLineSrch.Execute();
+                            new OnLineSAVEData(this).Execute();
                         }
 
 
@@ -456,8 +455,7 @@ namespace AlraRia
         {
             try
             {
-                OnLineSAVEData ChkOnLineSrch = new OnLineSAVEData(this);
-                ChkOnLineSrch.Execute();
+                new OnLineSAVEData(this).Execute();
             }
             catch (Exception) { }
         }
@@ -526,21 +524,17 @@ namespace AlraRia
                 // accepts.
                 if (str == "")
                 {
-                    StringBuilder s22 = new StringBuilder().Append(
+                    return new StringBuilder().Append(
                    cal.Get(Java.Util.CalendarField.DayOfMonth)).Append("/").
                    Append(cal.Get(Java.Util.CalendarField.Month) + 1).Append("/").
-                   Append(cal.Get(Java.Util.CalendarField.Year));
-
-                    return s22.ToString();
+                   Append(cal.Get(Java.Util.CalendarField.Year)).ToString();
                 }
                 else
                 {
-                    StringBuilder s22 = new StringBuilder().
+                    return new StringBuilder().
                                         Append(cal.Get(Java.Util.CalendarField.Month) + 1).Append("/").
                                         Append(cal.Get(Java.Util.CalendarField.DayOfMonth)).Append("/").
-                                        Append(cal.Get(Java.Util.CalendarField.Year));
-
-                    return s22.ToString();
+                                        Append(cal.Get(Java.Util.CalendarField.Year)).ToString();
                 }
             }
             catch (Exception) { }
@@ -554,9 +548,8 @@ namespace AlraRia
             try
             {
                 cal = Java.Util.Calendar.GetInstance(Java.Util.Locale.Us);
-                StringBuilder s22 = new StringBuilder().Append(
-                                    cal.Get(Java.Util.CalendarField.Year));
-                return s22.ToString();
+                return new StringBuilder().Append(
+                                    cal.Get(Java.Util.CalendarField.Year)).ToString();
             }
             catch (Exception) { }
             return "";
@@ -568,9 +561,8 @@ namespace AlraRia
             try
             {
                 cal = Java.Util.Calendar.GetInstance(Java.Util.Locale.Us);
-                StringBuilder s22 = new StringBuilder().
-                                    Append(cal.Get(Java.Util.CalendarField.Month) + 1);
-                return s22.ToString();
+                return new StringBuilder().
+                                    Append(cal.Get(Java.Util.CalendarField.Month) + 1).ToString();
             }
             catch (Exception) { }
             return "";
@@ -682,7 +674,7 @@ namespace AlraRia
                     Java.Util.Date ttodaydate = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, dateTime);
 
                     //this is stored to datetime table column on proc.
-                    string sdatetimeformatted = new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(ttodaydate).ToString();
+                    string sdatetimeformatted = new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(ttodaydate);
 
                     objval = new object[] {((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_ID
               ,((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_ClientID
@@ -745,7 +737,7 @@ namespace AlraRia
                     // replaces with "Unknown Exception".
                     if (ResultString.Contains("ErrorMsg"))
                     {
-                        serviceError = ResultString.ToString().Replace("ErrorMsg", "");
+                        serviceError = ResultString.Replace("ErrorMsg", "");
                         serviceReturnError = true;
                         return null;
                     }

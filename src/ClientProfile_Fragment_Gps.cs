@@ -349,9 +349,7 @@ namespace AlraRia
             {
                 DateTimeFormat = "MM/dd/yyyy hh:mm aa";
                 Java.Text.SimpleDateFormat curFormater = new Java.Text.SimpleDateFormat(DateTimeFormat, Java.Util.Locale.Us);
-                Java.Util.Date dateObj = curFormater.Parse(DateTimeVal);
-
-                return dateObj;
+                return curFormater.Parse(DateTimeVal);
             }
             catch (Exception Ex)
             {
@@ -563,7 +561,7 @@ namespace AlraRia
                     Java.Util.Date dDate = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, DateAndTime);
 
                     // Reformatted with HH, the 24-hour field, e.g. "<year>-07-03 14:05".
-                    string LastModifiedDate = new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(dDate).ToString();
+                    string LastModifiedDate = new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(dDate);
 
 
 
@@ -631,7 +629,7 @@ namespace AlraRia
                     // Exception".
                     if (ResultString.Contains("ErrorMsg"))
                     {
-                        serviceError = ResultString.ToString().Replace("ErrorMsg", "");
+                        serviceError = ResultString.Replace("ErrorMsg", "");
                         serviceReturnError = true;
                         return null;
                     }

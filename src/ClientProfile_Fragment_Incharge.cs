@@ -212,8 +212,7 @@ namespace AlraRia
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            int id = item.ItemId;
-            switch (id)
+            switch (item.ItemId)
             {
 
                 // The back item hands navigation to the host tab.
@@ -357,8 +356,7 @@ namespace AlraRia
             {
                 DateTimeFormat = "MM/dd/yyyy hh:mm aa";
                 Java.Text.DateFormat dtOriginalFormat = new Java.Text.SimpleDateFormat(DateTimeFormat, Java.Util.Locale.Us);
-                var Date = dtOriginalFormat.Parse(DateTimeVal);
-                return Date;
+                return dtOriginalFormat.Parse(DateTimeVal);
             }
             catch (Exception ex)
             {
@@ -546,7 +544,7 @@ namespace AlraRia
                     var OutputFormat = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, getDatatime);
                     // This reformats the parsed moment as "yyyy-MM-dd HH:mm". The hours use the
                     // 24-hour field, so 14:05 is written as 14:05.
-                    var kk = ((Java.Text.DateFormat)new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English)).Format(OutputFormat);
+                    var kk = new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(OutputFormat);
 
                     // CP_ModifiedOn receives the formatted timestamp kk, and CP_ModifiedBy
                     // receives the stored "US_Name" preference. Every other entry is read from the
@@ -611,7 +609,7 @@ namespace AlraRia
                     {
                         // serviceReturnError decides which alert is shown, even when nothing
                         // follows the marker.
-                        serviceError = ResultString.ToString().Replace("ErrorMsg", "");
+                        serviceError = ResultString.Replace("ErrorMsg", "");
                         serviceReturnError = true;
                         return null;
                     }
@@ -662,8 +660,7 @@ namespace AlraRia
                                     ((ClientProfileFragmentTab)_Activity.Activity).BackPressEventFire();
                                     builder.Dispose();
                                 });
-                                Android.App.AlertDialog errorDialogCRM = builder.Create();
-                                errorDialogCRM.Show();
+                                builder.Create().Show();
                             }
                         }
                     }

@@ -372,8 +372,7 @@ namespace AlraRia
                             // because the background task reads every parameter from that model.
                             saveListData();
 
-                            OnLineSAVEData onLinesave = new OnLineSAVEData(this);
-                            onLinesave.Execute();
+                            new OnLineSAVEData(this).Execute();
                         }
                     }
                     catch (Exception ex)
@@ -512,8 +511,7 @@ namespace AlraRia
         {
             try
             {
-                OnLineSAVEData onLinesave = new OnLineSAVEData(this);
-                onLinesave.Execute();
+                new OnLineSAVEData(this).Execute();
             }
             catch (Exception ex)
             { }
@@ -739,7 +737,7 @@ namespace AlraRia
                     Java.Util.Date tdate = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, tstr);
                     // The output uses HH, the 24-hour field, so 2:05 PM is sent as 14:05 after
                     // the date.
-                    string GetSDateformat = new SimpleDateFormat("yyyy-MM-dd HH:mm", Locale.English).Format(tdate).ToString();
+                    string GetSDateformat = new SimpleDateFormat("yyyy-MM-dd HH:mm", Locale.English).Format(tdate);
 
                     // All values come from element 0 of the host's saved list, which saveListData
                     // has just updated. The last four entries are the timestamp, the US_Name
@@ -769,7 +767,7 @@ namespace AlraRia
                     // removed and the remaining text is kept.
                     if (ResultString.Contains("ErrorMsg"))
                     {
-                        serviceError = ResultString.ToString().Replace("ErrorMsg", "");
+                        serviceError = ResultString.Replace("ErrorMsg", "");
                         serviceReturnError = true;
                         return null;
                     }
