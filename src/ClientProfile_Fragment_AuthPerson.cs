@@ -413,7 +413,6 @@ namespace AlraRia
             {
                 cal = Java.Util.Calendar.GetInstance(Java.Util.Locale.Us);
                 hour = cal.Get(CalendarField.HourOfDay);
-                hour = cal.Get(CalendarField.HourOfDay);
                 minute = cal.Get(CalendarField.Minute);
 
 

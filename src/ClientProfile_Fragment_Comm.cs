@@ -576,7 +576,6 @@ namespace AlraRia
             {
                 cal = Java.Util.Calendar.GetInstance(Java.Util.Locale.Us);
                 hour = cal.Get(Java.Util.CalendarField.HourOfDay);
-                hour = cal.Get(Java.Util.CalendarField.HourOfDay);
                 minute = cal.Get(Java.Util.CalendarField.Minute);
                 // Hours 13–23 become 1–11 PM, 12 stays 12 PM, and 0 stays 0 AM rather than 12. For
                 // example, 00:05 becomes "0:05 AM".

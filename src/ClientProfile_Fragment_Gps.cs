@@ -423,9 +423,6 @@ namespace AlraRia
             {
                 cal = Java.Util.Calendar.GetInstance(Java.Util.Locale.Us);
                 hour = cal.Get(Java.Util.CalendarField.HourOfDay);
-                // Reads the same field twice; the second read overwrites the first with the same
-                // value.
-                hour = cal.Get(Java.Util.CalendarField.HourOfDay);
                 minute = cal.Get(Java.Util.CalendarField.Minute);
 
                 if (hour > 12)

@@ -419,8 +419,6 @@ namespace AlraRia
             {
                 cal = Java.Util.Calendar.GetInstance(Java.Util.Locale.Us);
                 hour = cal.Get(Java.Util.CalendarField.HourOfDay);
-
-                hour = cal.Get(Java.Util.CalendarField.HourOfDay);
                 minute = cal.Get(Java.Util.CalendarField.Minute);
                 // Hours 13 to 23 become 1 to 11 PM and 12 stays 12 PM. Hour 0 stays 0 and is
                 // marked AM, so midnight shows as "0:05 AM".

@@ -597,7 +597,6 @@ namespace AlraRia
                 cal = Calendar.GetInstance(Locale.Us);
 
                 hour = cal.Get(CalendarField.HourOfDay);
-                hour = cal.Get(CalendarField.HourOfDay);
                 minute = cal.Get(CalendarField.Minute);
 
                 // 12-hour conversion. Hour 14 becomes 2 PM, 12 stays 12 PM, and 0 stays 0 AM.
