@@ -62,8 +62,7 @@ namespace AlraRia
         public override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            // Mode 0 opens the AppData preference file as private to this app.
-            spData = this.Activity.GetSharedPreferences("AppData", 0);
+            spData = this.Activity.GetSharedPreferences("AppData", FileCreationMode.Private);
             spEditor = spData.Edit();
             connectivityManager = (Android.Net.ConnectivityManager)this.Activity.GetSystemService(Context.ConnectivityService);
             serviceAddress = spData.GetString("ServerconfigUrl", "");
