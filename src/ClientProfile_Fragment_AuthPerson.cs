@@ -158,16 +158,16 @@ namespace AlraRia
         public List<ClientDetailModel> init()
         {
             List<ClientDetailModel> mylistinit = new List<ClientDetailModel>();
-            ClientDetailModel serviceVisitReport = new ClientDetailModel();
+            ClientDetailModel model = new ClientDetailModel();
             try
             {
 
-                serviceVisitReport.CP_AuthorizedName = editTxt_cp_AP_namOfAuthPerson.Text == null ? "" : editTxt_cp_AP_namOfAuthPerson.Text;
-                serviceVisitReport.CP_Designation = editTxt_cp_AP_design.Text == null ? "" : editTxt_cp_AP_design.Text;
-                serviceVisitReport.CP_BedsInstalled = editTxt_cp_AP_noOfbedInstal.Text == null ? "" : editTxt_cp_AP_noOfbedInstal.Text;
+                model.CP_AuthorizedName = editTxt_cp_AP_namOfAuthPerson.Text == null ? "" : editTxt_cp_AP_namOfAuthPerson.Text;
+                model.CP_Designation = editTxt_cp_AP_design.Text == null ? "" : editTxt_cp_AP_design.Text;
+                model.CP_BedsInstalled = editTxt_cp_AP_noOfbedInstal.Text == null ? "" : editTxt_cp_AP_noOfbedInstal.Text;
               
 
-                mylistinit.Add(serviceVisitReport);
+                mylistinit.Add(model);
 
                 return mylistinit;
 
@@ -578,13 +578,13 @@ namespace AlraRia
                     // Builds the modified-on stamp as "M/d/yyyy h:mm AM/PM" from the current time;
                     // any non-empty argument selects month-first order, which the parse in the
                     // next step requires.
-                    string laddateString = _Activity.UpdateDisplay_Date("Param") + " " + _Activity.UpdateDisplay_Time("");
+                    string dateTime = _Activity.UpdateDisplay_Date("Param") + " " + _Activity.UpdateDisplay_Time("");
                     // Parses with "MM/dd/yyyy hh:mm aa" in the US locale; if parsing fails the
                     // helper returns null and the Format call below throws, which ends up in
                     // commonError.
-                    Java.Util.Date callLogDateTe = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, laddateString);
+                    Java.Util.Date modifiedDate = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, dateTime);
                     // Re-formats to "yyyy-MM-dd HH:mm" with the 24-hour field, e.g. "2024-03-07 14:05".
-                    string conVcalllogdatestr = new SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(callLogDateTe);
+                    string modifiedOn = new SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(modifiedDate);
 
 // Values are matched to paramName purely by position, so this array and paramName must keep the
 // same order and length; inserting a field in one list only shifts every later value onto the
@@ -635,7 +635,7 @@ args= new object[]{
 ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSPurchaseContantNo ,
 ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSHKInCharge ,
 ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSHKContantNo ,
-conVcalllogdatestr,
+modifiedOn,
 _Activity.spData.GetString("US_Name",""),
 ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_City,
 ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WCCity

@@ -222,21 +222,21 @@ namespace AlraRia
         /// </summary>
         public List<ClientDetailModel> init()
         {
-            List<ClientDetailModel> model = new List<ClientDetailModel>();
-            ClientDetailModel objLogSense = new ClientDetailModel();
+            List<ClientDetailModel> list = new List<ClientDetailModel>();
+            ClientDetailModel model = new ClientDetailModel();
             try
             {
-                objLogSense.CP_Latitude = editTxt_cp_GPS_Latitude.Text.Trim() != null ? editTxt_cp_GPS_Latitude.Text.Trim() : "";
-                objLogSense.CP_Longitude = editTxt_cp_GPS_Longitude.Text.Trim() != null ? editTxt_cp_GPS_Longitude.Text.Trim() : "";
-                model.Add(objLogSense);
+                model.CP_Latitude = editTxt_cp_GPS_Latitude.Text.Trim() != null ? editTxt_cp_GPS_Latitude.Text.Trim() : "";
+                model.CP_Longitude = editTxt_cp_GPS_Longitude.Text.Trim() != null ? editTxt_cp_GPS_Longitude.Text.Trim() : "";
+                list.Add(model);
 
-                return model;
+                return list;
             }
             catch (Exception ex)
             {
 
             }
-            return model;
+            return list;
         }
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)

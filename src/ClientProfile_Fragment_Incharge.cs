@@ -174,18 +174,18 @@ namespace AlraRia
         public List<ClientDetailModel> init()
         {
             List<ClientDetailModel> myList = new List<ClientDetailModel>();
-            ClientDetailModel Cdm1 = new ClientDetailModel();
+            ClientDetailModel model = new ClientDetailModel();
             try
             {
-                Cdm1.CP_AccountsInCharge = editTxt_cp_IAD_namAcctInchrge.Text ?? "";
-                Cdm1.CP_AccountContantNo = editTxt_cp_IAD_namAcctInchrgeContNo.Text ?? "";
-                Cdm1.CP_PurchaseInCharge = editTxt_cp_IAD_namPurchInchrge.Text ?? "";
-                Cdm1.CP_PurchaseContantNo = editTxt_cp_IAD_namPurchInchrgeContNo.Text ?? "";
-                Cdm1.CP_HKInCharge = editTxt_cp_IAD_namHKInchrge.Text ?? "";
-                Cdm1.CP_HKContantNo = editTxt_cp_IAD_namHKInchrgeContNo.Text ?? "";
+                model.CP_AccountsInCharge = editTxt_cp_IAD_namAcctInchrge.Text ?? "";
+                model.CP_AccountContantNo = editTxt_cp_IAD_namAcctInchrgeContNo.Text ?? "";
+                model.CP_PurchaseInCharge = editTxt_cp_IAD_namPurchInchrge.Text ?? "";
+                model.CP_PurchaseContantNo = editTxt_cp_IAD_namPurchInchrgeContNo.Text ?? "";
+                model.CP_HKInCharge = editTxt_cp_IAD_namHKInchrge.Text ?? "";
+                model.CP_HKContantNo = editTxt_cp_IAD_namHKInchrgeContNo.Text ?? "";
 
 
-                myList.Add(Cdm1);
+                myList.Add(model);
                 return myList;
             }
             catch (Exception ex)
@@ -535,16 +535,16 @@ namespace AlraRia
                     // Passing a non-empty argument makes the date month-first (M/d/yyyy), which
                     // matches the "MM/dd/yyyy hh:mm aa" pattern used to parse it on the next line.
                     // The time part has the form "h:mm AM|PM", so 14:05 becomes "2:05 PM".
-                    string getDatatime = _Activity.UpdateDisplay_Date("Param") + " " + _Activity.UpdateDisplay_Time("");
+                    string dateTime = _Activity.UpdateDisplay_Date("Param") + " " + _Activity.UpdateDisplay_Time("");
                     // This returns null when the combined string does not match the fixed pattern.
                     // The Format call then throws, and the catch reports the failure through
                     // commonError.
-                    var OutputFormat = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, getDatatime);
+                    var modifiedDate = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, dateTime);
                     // This reformats the parsed moment as "yyyy-MM-dd HH:mm". The hours use the
                     // 24-hour field, so 14:05 is written as 14:05.
-                    var kk = new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(OutputFormat);
+                    var modifiedOn = new Java.Text.SimpleDateFormat("yyyy-MM-dd HH:mm", Java.Util.Locale.English).Format(modifiedDate);
 
-                    // CP_ModifiedOn receives the formatted timestamp kk, and CP_ModifiedBy
+                    // CP_ModifiedOn receives the formatted timestamp modifiedOn, and CP_ModifiedBy
                     // receives the stored "US_Name" preference. Every other entry is read from the
                     // first item of the tab's shared client list.
                     insertionObjects = new object[]{
@@ -593,7 +593,7 @@ namespace AlraRia
                     ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSPurchaseContantNo,
                     ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSHKInCharge,
                     ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSHKContantNo,
-                    kk,
+                    modifiedOn,
                     _Activity.spData.GetString("US_Name", ""),
                     ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_City,
                     ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WCCity

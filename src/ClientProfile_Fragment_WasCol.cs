@@ -731,11 +731,11 @@ namespace AlraRia
 
                     // The non-empty argument selects month/day/year order, which matches the parse
                     // pattern's MM/dd/yyyy.
-                    string tstr = _Activity.UpdateDisplay_Date("Param") + " " + _Activity.UpdateDisplay_Time("");
-                    Java.Util.Date tdate = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, tstr);
+                    string dateTime = _Activity.UpdateDisplay_Date("Param") + " " + _Activity.UpdateDisplay_Time("");
+                    Java.Util.Date modifiedDate = _Activity.Convert24hrStringTo12hrFormatDate(_Activity, dateTime);
                     // The output uses HH, the 24-hour field, so 2:05 PM is sent as 14:05 after
                     // the date.
-                    string GetSDateformat = new SimpleDateFormat("yyyy-MM-dd HH:mm", Locale.English).Format(tdate);
+                    string modifiedOn = new SimpleDateFormat("yyyy-MM-dd HH:mm", Locale.English).Format(modifiedDate);
 
                     // All values come from element 0 of the host's saved list, which saveListData
                     // has just updated. The last four entries are the timestamp, the US_Name
@@ -756,7 +756,7 @@ namespace AlraRia
                     ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_Longitude ,
                     ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_Latitude ,
                     ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSAccountsInCharge,((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSAccountContantNo,((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSPurchaseInCharge,((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSPurchaseContantNo,
-                    ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSHKInCharge,((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSHKContantNo,GetSDateformat,_Activity.spData.GetString("US_Name",""),((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_City,((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WCCity};
+                    ((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSHKInCharge,((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WSHKContantNo,modifiedOn,_Activity.spData.GetString("US_Name",""),((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_City,((ClientProfileFragmentTab)_Activity.Activity).SaveClientDetailList()[0].CP_WCCity};
 
                     // The service address comes from the ServerconfigUrl preference and is empty
                     // when that preference is unset.
