@@ -129,8 +129,8 @@ namespace AlraRia.Adapter
                 {
                     convertView = inflater.Inflate(Resource.Layout.list_calllog_row, null);
                     view = new ViewHolder();
-                    view.txtViewYear = convertView.FindViewById<TextView>(Resource.Id.list_row_txt_time);
-                    view.txtViewMonth = convertView.FindViewById<TextView>(Resource.Id.list_row_txt_Subject);
+                    view.txtViewDate = convertView.FindViewById<TextView>(Resource.Id.list_row_txt_time);
+                    view.txtViewNotes = convertView.FindViewById<TextView>(Resource.Id.list_row_txt_Subject);
                     view.downLoadimg = convertView.FindViewById<ImageView>(Resource.Id.list_row_img1);
                     view.txtViewAttachment = convertView.FindViewById<TextView>(Resource.Id.list_row_txt_att);
 
@@ -147,15 +147,15 @@ namespace AlraRia.Adapter
                 {
                     // The string is read as dd/MM/yyyy and written back in the same pattern, e.g.
                     // "05/03/2023" stays "05/03/2023".
-                    view.txtViewYear.Text = _items[position].CLN_UpdatedOn.ToDate("dd/MM/yyyy").ToString("dd/MM/yyyy");
-                    view.txtViewYear.SetTextSize(Android.Util.ComplexUnitType.Px, activity.Resources.GetDimensionPixelSize(Resource.Dimension.textSizeXSmall));
+                    view.txtViewDate.Text = _items[position].CLN_UpdatedOn.ToDate("dd/MM/yyyy").ToString("dd/MM/yyyy");
+                    view.txtViewDate.SetTextSize(Android.Util.ComplexUnitType.Px, activity.Resources.GetDimensionPixelSize(Resource.Dimension.textSizeXSmall));
                 }
                 else
                 {
-                    view.txtViewYear.Text = "";
+                    view.txtViewDate.Text = "";
                 }
-                view.txtViewMonth.Text = _items[position].CLN_Notes;
-                view.txtViewMonth.SetTextColor(activity.Resources.GetColor(Resource.Color.colorBlack));
+                view.txtViewNotes.Text = _items[position].CLN_Notes;
+                view.txtViewNotes.SetTextColor(activity.Resources.GetColor(Resource.Color.colorBlack));
 
                 // A non-empty attachment name shows the download icon and the name; otherwise the
                 // icon is greyed, disabled and the name hidden.
@@ -240,11 +240,11 @@ namespace AlraRia.Adapter
             return 0;
         }
 
-        public void add(CallLogModel sod)
+        public void add(CallLogModel item)
         {
             try
             {
-                this._items.Add(sod);
+                this._items.Add(item);
                 this.NotifyDataSetChanged();
             }
             catch (Exception ex)
@@ -271,8 +271,8 @@ namespace AlraRia.Adapter
 
         public class ViewHolder : Java.Lang.Object
         {
-            public TextView txtViewYear { get; set; }
-            public TextView txtViewMonth { get; set; }
+            public TextView txtViewDate { get; set; }
+            public TextView txtViewNotes { get; set; }
             public TextView txtViewAttachment { get; set; }
             public ImageView downLoadimg { get; set; }
             public LinearLayout innerLinearLayout { get; set; }

@@ -168,11 +168,11 @@ namespace AlraRia.Adapter
             return 0;
         }
 
-        public void add(ViewMonthlyBillModel sod)
+        public void add(ViewMonthlyBillModel item)
         {
             try
             {
-                this._items.Add(sod);
+                this._items.Add(item);
                 this.NotifyDataSetChanged();
             }
             catch (Exception ex)
@@ -335,11 +335,11 @@ namespace AlraRia.Adapter
             return 0;
         }
 
-        public void add(PurchaseReqModel sod)
+        public void add(PurchaseReqModel item)
         {
             try
             {
-                this._items.Add(sod);
+                this._items.Add(item);
                 this.NotifyDataSetChanged();
             }
             catch (Exception ex)
@@ -489,11 +489,11 @@ namespace AlraRia.Adapter
             return 0;
         }
 
-        public void add(PurchaseReqModel sod)
+        public void add(PurchaseReqModel item)
         {
             try
             {
-                this._items.Add(sod);
+                this._items.Add(item);
                 this.NotifyDataSetChanged();
             }
             catch (Exception ex)

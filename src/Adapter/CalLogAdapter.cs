@@ -152,11 +152,11 @@ namespace AlraRia.Adapter
             return 0;
         }
 
-        public void add(CallLogModel sod)
+        public void add(CallLogModel item)
         {
             try
             {
-                this._items.Add(sod);
+                this._items.Add(item);
                 this.NotifyDataSetChanged();
             }
             catch (Exception ex)

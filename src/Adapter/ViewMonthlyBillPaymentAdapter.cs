@@ -179,11 +179,11 @@ namespace AlraRia.Adapter
         /// <summary>
         /// Appends and refreshes the list.
         /// </summary>
-        public void add(ViewMonthlyBillModel sod)
+        public void add(ViewMonthlyBillModel item)
         {
             try
             {
-                _items.Add(sod);
+                _items.Add(item);
                 NotifyDataSetChanged();
             }
             catch (System.Exception)

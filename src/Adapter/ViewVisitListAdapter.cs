@@ -58,10 +58,10 @@ namespace AlraRia.Adapter
                 if (_items[position].CV_VISITDATE!="")
                 {
                     System.DateTime visitDate = System.DateTime.Now.Date;
-                    var td = this.activity as BaseActivity;
-                    if (td != null)
+                    var baseActivity = this.activity as BaseActivity;
+                    if (baseActivity != null)
                     {
-                        visitDate = td.ParseDate(_items[position].CV_VISITDATE);
+                        visitDate = baseActivity.ParseDate(_items[position].CV_VISITDATE);
                     }
                                        
                     holder.txtViewVistDate.Text = visitDate.ToString("dd/MM/yyyy");
@@ -127,11 +127,11 @@ namespace AlraRia.Adapter
             }
             return 0;
         }
-        public void add(ViewVisitModel sod)
+        public void add(ViewVisitModel item)
         {
             try
             {
-                _items.Add(sod);
+                _items.Add(item);
                 NotifyDataSetChanged();
             }
             catch (System.Exception)
