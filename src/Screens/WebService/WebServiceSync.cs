@@ -188,9 +188,9 @@ namespace AlraRia.Screens.WebService
                 // The error travels in the model itself, so the return type stays a list on every
                 // path.
                 resultLoginDataList = new List<LoginModel>(); 
-                LoginModel llM = new LoginModel();
-                llM.LM_ERROR = OutputString;  
-                resultLoginDataList.Add(llM);
+                LoginModel errorModel = new LoginModel();
+                errorModel.LM_ERROR = OutputString;  
+                resultLoginDataList.Add(errorModel);
             }
 
             return resultLoginDataList;
@@ -243,9 +243,9 @@ namespace AlraRia.Screens.WebService
 			{				 
 				OutputString = "ErrorMsg" + ExceptionLog(ServiceAddress, FunctionName, ex);
                 resultViewListDataList = new List<ViewVisitModel>(); 
-                ViewVisitModel ProfileModel = new ViewVisitModel();
-                ProfileModel.VVM_ERROR = OutputString;  
-                resultViewListDataList.Add(ProfileModel);
+                ViewVisitModel errorModel = new ViewVisitModel();
+                errorModel.VVM_ERROR = OutputString;  
+                resultViewListDataList.Add(errorModel);
             }
 
             return resultViewListDataList;
@@ -296,9 +296,9 @@ namespace AlraRia.Screens.WebService
 				 
 				OutputString = "ErrorMsg" + ExceptionLog(ServiceAddress, FunctionName, ex);
                 resultViewMonthlyBillDataList = new List<ViewMonthlyBillModel>(); 
-                ViewMonthlyBillModel ProfileModel = new ViewMonthlyBillModel();
-                ProfileModel.VMB_ERROR = OutputString;  
-                resultViewMonthlyBillDataList.Add(ProfileModel);
+                ViewMonthlyBillModel errorModel = new ViewMonthlyBillModel();
+                errorModel.VMB_ERROR = OutputString;  
+                resultViewMonthlyBillDataList.Add(errorModel);
             }
 
             return resultViewMonthlyBillDataList;
@@ -350,9 +350,9 @@ namespace AlraRia.Screens.WebService
 				 
 				OutputString = "ErrorMsg" + ExceptionLog(ServiceAddress, FunctionName, ex);
                 resultPurchaseReqDataList = new List<PurchaseReqModel>(); 
-                PurchaseReqModel ProfileModel = new PurchaseReqModel();
-                ProfileModel.PRM_ERROR = OutputString;  
-                resultPurchaseReqDataList.Add(ProfileModel);
+                PurchaseReqModel errorModel = new PurchaseReqModel();
+                errorModel.PRM_ERROR = OutputString;  
+                resultPurchaseReqDataList.Add(errorModel);
             }
 
             return resultPurchaseReqDataList;
@@ -404,9 +404,9 @@ namespace AlraRia.Screens.WebService
 				 
 				OutputString = "ErrorMsg" + ExceptionLog(ServiceAddress, FunctionName, ex);
                 resultCallLogDataList = new List<CallLogModel>(); 
-                CallLogModel ProfileModel = new CallLogModel();
-                ProfileModel.CL_ERROR = OutputString;  
-                resultCallLogDataList.Add(ProfileModel);
+                CallLogModel errorModel = new CallLogModel();
+                errorModel.CL_ERROR = OutputString;  
+                resultCallLogDataList.Add(errorModel);
             }
 
             return resultCallLogDataList;
@@ -459,9 +459,9 @@ namespace AlraRia.Screens.WebService
 				 
 				OutputString = "ErrorMsg" + ExceptionLog(ServiceAddress, FunctionName, ex);
                 resultClientDataList = new List<ClientDetailModel>(); 
-                ClientDetailModel ProfileModel= new ClientDetailModel();
-                ProfileModel.CDM_ERROR = OutputString;  
-                resultClientDataList.Add(ProfileModel);
+                ClientDetailModel errorModel= new ClientDetailModel();
+                errorModel.CDM_ERROR = OutputString;  
+                resultClientDataList.Add(errorModel);
             }
 
             return resultClientDataList;
@@ -514,9 +514,9 @@ namespace AlraRia.Screens.WebService
 				 
 				OutputString = "ErrorMsg" + ExceptionLog(ServiceAddress, FunctionName, ex);
                 resultBarCodeValue = new List<BarCodeInformationModel>(); 
-                BarCodeInformationModel ProfileModel = new BarCodeInformationModel();
-                ProfileModel.BCI_ERROR = OutputString;  
-                resultBarCodeValue.Add(ProfileModel);
+                BarCodeInformationModel errorModel = new BarCodeInformationModel();
+                errorModel.BCI_ERROR = OutputString;  
+                resultBarCodeValue.Add(errorModel);
             }
 
             return resultBarCodeValue;
