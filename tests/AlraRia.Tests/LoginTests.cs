@@ -14,7 +14,7 @@ namespace AlraRia.Tests
             Assert.Contains("TextView txtView_title \"Receipt of Bags Report\"", screen);
             Assert.Contains("bg=#B8860B", screen);
             System.Collections.Generic.List<NorveTec.BusinessLayer.LoginModel> stored = null;
-            s.Device.Phone.Invoke(() => stored = new SqliteDatabseHelper(s.Device.Phone.Top).LoadAdhocVisitCompletedData("CL0001"));
+            s.Device.Phone.Invoke(() => stored = new SqliteDatabseHelper(s.Device.Phone.Top).LoadClientDetail("CL0001"));
             Assert.Equal("Green Valley Hospital", stored[0].CP_OrganisationName);
             Assert.Equal("EN01001", stored[0].CP_EntrollmentNo);
         }

@@ -601,7 +601,7 @@ namespace AlraRia
             LocalDb = new AlraRia.Screens.SQLite.SqliteDatabseHelper(this);
             // Loads the stored client's data using the id saved in preferences. An empty id is
             // passed when none has been stored yet.
-            ClientDetail = LocalDb.LoadAdhocVisitCompletedData(spData.GetString("GloablClientID", ""));
+            ClientDetail = LocalDb.LoadClientDetail(spData.GetString("GloablClientID", ""));
         }
 
         public bool IsNetworkConnected()

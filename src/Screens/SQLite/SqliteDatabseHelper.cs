@@ -126,7 +126,7 @@ namespace AlraRia.Screens.SQLite
 		/// Returns every row whose CP_ClientID equals ClientID. A null ClientID is matched as "".
 		/// On any error the rows read so far are returned.
 		/// </summary>
-		public List<LoginModel> LoadAdhocVisitCompletedData(string  ClientID)
+		public List<LoginModel> LoadClientDetail(string  ClientID)
 		{
 			List<LoginModel> listLogin = new List<LoginModel>();
 			ICursor c = null;
