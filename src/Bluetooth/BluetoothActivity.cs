@@ -163,10 +163,10 @@ namespace AlraRia.Bluetooth
                 {
                     // int.MinValue is the fallback when the extra is missing, so it never equals
                     // State.Off.
-                    int s = intent.GetIntExtra(BluetoothAdapter.ExtraState, int.MinValue);
+                    int state = intent.GetIntExtra(BluetoothAdapter.ExtraState, int.MinValue);
                     // If Bluetooth is switched off while this screen is open, the user is asked to
                     // turn it on again.
-                    if (s == (int)State.Off)
+                    if (state == (int)State.Off)
                         activity.EnableBluetooth();
                 }
             }
@@ -207,8 +207,7 @@ namespace AlraRia.Bluetooth
                 BtnOkay.Click += OnOkayClicked;
                 DevicesListView.ItemClick += OnItemClick;
 
-                Typeface typeFace = Typeface.CreateFromAsset(Assets, "digital_7.ttf");
-                WeightTextView.Typeface = typeFace;
+                WeightTextView.Typeface = Typeface.CreateFromAsset(Assets, "digital_7.ttf");
                 StatusTextView.Text = "Connecting...";
                 StatusTextView.Visibility = ViewStates.Gone;
 
@@ -244,8 +243,7 @@ namespace AlraRia.Bluetooth
 
         private void OnItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var item = bluetoothDevicesAdapter.GetItem(e.Position);
-            var device = (BluetoothDevice)item;
+            var device = (BluetoothDevice)bluetoothDevicesAdapter.GetItem(e.Position);
             var builder = new AlertDialog.Builder(this);
             builder.SetCancelable(false);
             builder.SetTitle("Connect");
@@ -620,14 +618,13 @@ namespace AlraRia.Bluetooth
 
                 try
                 {
-                        byte[] sb = new byte[1024];
+                        byte[] buffer = new byte[1024];
                         // Read returns 0 or -1 at end of stream, and throws once the socket is
                         // closed; either ends the loop.
-                        int rs = mmInputStream.Read(sb, 0, sb.Length);
-                        if (rs <= 0)
+                        int bytesRead = mmInputStream.Read(buffer, 0, buffer.Length);
+                        if (bytesRead <= 0)
                             break;
-                        byte[] bytes = sb;
-                        var result= new Java.Lang.String(bytes, 0, rs);
+                        var result= new Java.Lang.String(buffer, 0, bytesRead);
 
                         if (result != null)
                         {
