@@ -25,10 +25,10 @@ namespace AlraRia
         {
             string afterEdittext = $"{value.Text}";
 
-            String myString = @"\." + String.Join("", Enumerable.Repeat(@"\d", afterDecimal + 1));
+            String excessDecimalsPattern = @"\." + String.Join("", Enumerable.Repeat(@"\d", afterDecimal + 1));
             // The pattern matches a dot followed by afterDecimal + 1 digits anywhere in the text.
             // Only the last character is dropped, so one call trims just one excess digit.
-            if (Regex.IsMatch(value.Text, myString))
+            if (Regex.IsMatch(value.Text, excessDecimalsPattern))
             {
                 var newText = afterEdittext.Substring(0,afterEdittext.Length-1);
                 value.SetText(newText, TextView.BufferType.Editable);

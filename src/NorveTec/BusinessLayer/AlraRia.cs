@@ -562,12 +562,12 @@ namespace AlraRia
                 {
                     builder.Dispose();
                 });
-                var Message = builder.Create();
+                var dialog = builder.Create();
                 // The dialog can be closed only through its button, not by tapping outside it or
                 // pressing Back.
-                Message.SetCanceledOnTouchOutside(false);
-                Message.SetCancelable(false);
-                Message.Show();
+                dialog.SetCanceledOnTouchOutside(false);
+                dialog.SetCancelable(false);
+                dialog.Show();
                 #endregion
             }
             catch (Exception ex)
